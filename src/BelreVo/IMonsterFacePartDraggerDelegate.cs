@@ -1,0 +1,12 @@
+namespace BelreVo {
+	public interface IMonsterFacePartDraggerDelegate
+	{
+		/// <summary>
+		/// The bool methods are queries the dragger asks; the void ones report grabs and removals.
+		/// </summary>
+		bool FacePartDraggerCanAnimateMonster(MonsterFacePartDragger facepartDragger);
+		bool FacePartDraggerCanSetLookTarget(MonsterFacePartDragger facePartDragger);
+		void FacePartDraggerDidGrabPart(MonsterFacePartDragger facePartDragger, MonsterFacePart part);
+		void FacePartDraggerDidRemovePart(MonsterFacePartDragger facePartDragger, MonsterFacePart part);
+	}
+}

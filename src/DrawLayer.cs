@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class DrawLayer : MonoBehaviour
+{
+	void Start ()
+	{
+	
+	}
+	
+	void Update ()
+	{
+	
+	}
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+using CalterelApp;
+using CalterelMesh;
+
+public class HalloweenTitleArt : MonoBehaviour
+{
+	[SerializeField]
+	public MeshAnimation HalloweenArt;
+	
+	void Start () 
+	{
+		if (GameManager.Instance.IsHalloweenMode)
+		{
+			var gradient = GetComponentInChildren<Gradient>();
+			// Halloween title gradient; To matches HalloweenBGColor so the bottom blends with the
+			// camera background.
+			gradient.From = (new Color32(52, 73, 90, 255));
+			gradient.To = (new Color32(45, 64, 81, 255));
+			
+			var meshAnimationSource = GetComponentInChildren<MeshAnimationSource>();
+			meshAnimationSource.Animation = HalloweenArt;
+		}	
+	}
+}

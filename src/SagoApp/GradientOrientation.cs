@@ -1,0 +1,10 @@
+namespace SagoApp
+{
+	/// <summary>
+	/// Horizontal is the zero value, so unset fields default to it.
+	/// </summary>
+	public enum GradientOrientation {
+		Horizontal,
+		Vertical,
+	}
+}
