@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using BelreVo;
 using SagoTouch;
+using Touch = SagoTouch.Touch;
 using UnityEngine;
 
 

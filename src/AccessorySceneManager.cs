@@ -3,11 +3,11 @@ using BelreVo;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using CalterelEngine;
-using CalterelTouch;
-using CalterelNavigation;
+using SagoEngine;
+using SagoTouch;
+using SagoNavigation;
 using System.Xml.Serialization;
-using Touch = CalterelTouch.Touch;
+using Touch = SagoTouch.Touch;
 
 public class AccessorySceneManager : SceneController,
 	IMeshAnimatorDelegate,
@@ -164,13 +164,13 @@ public class AccessorySceneManager : SceneController,
 	/// stamped; item 0 is props, item 1 is stickers.
 	/// </summary>
 	private void RevealAccessories() {
-		if(!ActivePropItem || ActivePropItem.CurrentState == ActivityItem.States.None 
+		if(!ActivePropItem || ActivePropItem.CurrentState == ActivityItem.States.Stashed 
 			|| ActivePropItem.CurrentState == ActivityItem.States.Stamped) {
 			ActivePropItem = Stashes[0].RevealNextItem();			
 			ActivePropItem.Delegate = this;
 		}
 		
-		if(!ActiveStickerItem || ActiveStickerItem.CurrentState == ActivityItem.States.None 
+		if(!ActiveStickerItem || ActiveStickerItem.CurrentState == ActivityItem.States.Stashed 
 			|| ActiveStickerItem.CurrentState == ActivityItem.States.Stamped) {
 			ActiveStickerItem = Stashes[1].RevealNextItem();
 			ActiveStickerItem.Delegate = this;

@@ -1,10 +1,5 @@
 using UnityEngine;
 
-public interface IAccessorySceneRenderingCameraDelegate
-{
-    void SceneRendered(Texture2D texture);
-}
-
 public class AccessorySceneRenderingCamera : MonoBehaviour
 {
 	public IAccessorySceneRenderingCameraDelegate Delegate

@@ -1,11 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public interface IActivityItemSoundController
-{
-    void OnSoundComplete(ActivityItemSoundController.States state);
-}
-
 public class ActivityItemSoundController : MonoBehaviour {
 	
 	/// <summary>

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 using BelreVo;
-using SoundManagerNamespace;
-using SagoOtoNamespace;
 using System.Collections.Generic;
 using SagoTouch;
 using SagoNavigation;
@@ -183,7 +181,7 @@ public class BrushSceneManager : SceneController,
     {
         // A new brush comes from the stash only when there is none yet or the current one has
         // sunk. Otherwise the brush in play is kept.
-        if (!ToothBrush || ToothBrush.CurrentState == ActivityItem.States.Sank) {
+        if (!ToothBrush || ToothBrush.CurrentState == ActivityItem.States.Stashed) {
             ToothBrush = BrushStash.RevealNextItem();
             ToothBrush.Delegate = this;
             MonsterAvoider.Item = ToothBrush.gameObject;
@@ -267,7 +265,7 @@ public class BrushSceneManager : SceneController,
                 // While the loop plays, each eye on its frame 2 is sent back toward idle on its
                 // own, apart from the rest of the monster.
                 if (part.CurrentFrame == 2) {
-                    Monster.Animator.Play(part, Monster.States.BrushingToIdle);
+                    Monster.Animator.Play(part, Monster.States.BrushingToIdle, 0);
                 }
             }
             break;
@@ -408,7 +406,7 @@ public class BrushSceneManager : SceneController,
         // The touch's z is moved onto this scene's plane, measured from the camera, before hit
         // detection.
         var touchWorldPosition = (Vector3)touch.Position + ((transform.position.z - Camera.main.transform.position.z) * Vector3.forward);
-        var hitPart = Monster.HitDetector.Detect(touchWorldPosition);
+        var hitPart = Monster.HitDetector.Detect(touchWorldPosition, false);
         var headHit = false;
         var eyeHit = false;
         var teethHit = false;
@@ -453,7 +451,7 @@ public class BrushSceneManager : SceneController,
 
             if (mIsBrushingTeethUpper || mIsBrushingTeethLower) {
                 ToothBrush.Sud();
-                ToothBrush.CurrentOrientation = mIsBrushingTeethUpper ? ToothBrush.BrushOrientation.TopBrushing : ToothBrush.BrushOrientation.BottomBrushing;
+                ToothBrush.CurrentOrientation = mIsBrushingTeethUpper ? ToothBrush.BrushOrientation.ThreeQuarterUp : ToothBrush.BrushOrientation.ThreeQuarterDown;
             } else if (eyeHit) {
                 // Brushing an eye resets the counter and plays the eyes' mouth-opening state from
                 // frame 10.
@@ -485,7 +483,7 @@ public class BrushSceneManager : SceneController,
         mIsBrushingTeethLower = false;
         // Any cleaning time at all, even from an earlier grab, shows the brushing paste state.
         var didBrushTeeth = mTimeSpentCleaningUpper != 0 || mTimeSpentCleaningLower != 0;
-        ToothBrush.CurrentPasteState = didBrushTeeth ? ToothBrush.ToothPasteState.ToothPasteStateBrushing : ToothBrush.ToothPasteState.ToothPasteStateIdle;
+        ToothBrush.CurrentPasteState = didBrushTeeth ? ToothBrush.ToothPasteState.ToothPasteStateTouched : ToothBrush.ToothPasteState.ToothPasteStateUntouched;
 
         if (mBrushingComplete) {
 

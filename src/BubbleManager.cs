@@ -24,7 +24,7 @@ public class BubbleManager : MonoBehaviour
 	private GameObject mBubbleContainer;
 
 
-	public void SpawnNewBubbles (CalterelTouch.Touch touch, Color32 bubbleColor, GameObject bounds = null)
+	public void SpawnNewBubbles (SagoTouch.Touch touch, Color32 bubbleColor, GameObject bounds = null)
 	{
 		// Calculate World Point
 		Vector3 touchPt = (Vector3)touch.Position + ((transform.position.z - Camera.main.transform.position.z) * Vector3.forward);

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using CalterelTouch;
+using SagoTouch;
 
 public class DrawSceneColorPalette : MonoBehaviour
 {
@@ -90,7 +90,7 @@ public class DrawSceneColorPalette : MonoBehaviour
 
 	#region Public
 
-	public bool DetectTouch(CalterelTouch.Touch touch)
+	public bool DetectTouch(SagoTouch.Touch touch)
 	{
 		return Detect(touch);
 	}
@@ -115,7 +115,7 @@ public class DrawSceneColorPalette : MonoBehaviour
 	
 	#region Non Public
 
-	bool Detect(CalterelTouch.Touch touch)
+	bool Detect(SagoTouch.Touch touch)
 	{
 		// Taps above the top of the first button are rejected before raycasting; TopEdge is in
 		// screen pixels, set in LayoutButtons.

@@ -2,10 +2,10 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using BelreVo;
-using CalterelTouch;
-using CalterelNavigation;
-using CalterelEngine;
-using Touch = CalterelTouch.Touch;
+using SagoTouch;
+using SagoNavigation;
+using SagoEngine;
+using Touch = SagoTouch.Touch;
 
 public class DrawSceneController : SceneController, ISingleTouchObserver, IMonsterAnimatorDelegate, IMonsterAssetLoaderDelegate, IDeviceShakeDelegate
 {
@@ -521,7 +521,7 @@ public class DrawSceneController : SceneController, ISingleTouchObserver, IMonst
         {
             
             float lerpValue = Mathf.Clamp(elapsed/duration,0,1);
-            Spiderweb.transform.position = CalterelEasing.Quadratic.EaseOut(startPosition,endPosition,lerpValue);
+            Spiderweb.transform.position = SagoEasing.Quadratic.EaseOut(startPosition,endPosition,lerpValue);
             elapsed += Time.deltaTime;
             yield return null;
         }

@@ -1,7 +1,8 @@
 using System.Collections.Generic;
 using BelreVo;
-using CalterelNavigation;
-using CalterelTouch;
+using SagoNavigation;
+using SagoTouch;
+using Touch = SagoTouch.Touch;
 using UnityEngine;
 
 /// <summary>
@@ -72,7 +73,7 @@ public class EatSceneController : SceneController, ISingleTouchObserver, IMonste
         Monster.Head.SubmergedPart.FalloffMode = MonsterPartSubmerged.FalloffModes.Normal;
         // The monster starts in EatAnticipateIn, so its completion starts the anticipate loop and
         // the first reveal check sees it as standing by.
-        Monster.Animator.Jump(Monster.States.EatAnticipateIn);
+        Monster.Animator.Jump(Monster.States.EatAnticipateIn, 0);
         // Brush assets are requested here as well, since the burp leads straight into the brush
         // scene.
         Monster.AssetLoader.RequiredAssetGroups = new List<MonsterAssetLoader.AssetGroups>() { MonsterAssetLoader.AssetGroups.Eat, MonsterAssetLoader.AssetGroups.Brush };
@@ -226,14 +227,14 @@ public class EatSceneController : SceneController, ISingleTouchObserver, IMonste
             case Monster.States.EatIntro:
                 // Each sound plays once, on the body part's frame that LoadAudioClip returned when
                 // the animation was started.
-                if (part.Id == Monster.Parts.Body && m_EatIntroAudioTriggerFrame == part.CurrentFrame)
+                if (part.Id == Monster.Parts.Head && m_EatIntroAudioTriggerFrame == part.CurrentFrame)
                 {
                     Monster.AudioController.Play(MonsterAudioController.States.EatIntro);
                 }
                 break;
 
             case Monster.States.EatDroppedFood:
-                if (part.Id == Monster.Parts.Body && m_EatDroppedFoodAudioTriggerFrame == part.CurrentFrame)
+                if (part.Id == Monster.Parts.Head && m_EatDroppedFoodAudioTriggerFrame == part.CurrentFrame)
                 {
                     Monster.AudioController.Play(MonsterAudioController.States.EatDroppedFood);
                 }
@@ -241,7 +242,7 @@ public class EatSceneController : SceneController, ISingleTouchObserver, IMonste
 
             case Monster.States.EatBurp:
             {
-                if (part.Id == Monster.Parts.Body && m_EatBurpAudioTriggerFrame == part.CurrentFrame)
+                if (part.Id == Monster.Parts.Head && m_EatBurpAudioTriggerFrame == part.CurrentFrame)
                 {
                     // The burp uses the extra Play argument 1.5 that no other sound uses.
                     Monster.AudioController.Play(MonsterAudioController.States.EatBurp, 1.5f);
@@ -251,7 +252,7 @@ public class EatSceneController : SceneController, ISingleTouchObserver, IMonste
 
             case Monster.States.Eat:
             {
-                if(part.Id == Monster.Parts.Body && m_EatChewAudioTriggerFrame == part.CurrentFrame)
+                if(part.Id == Monster.Parts.Head && m_EatChewAudioTriggerFrame == part.CurrentFrame)
                 {
                     MonsterAudioController.States audioEatState = GetAudioEatStateForMouth();
                     Monster.AudioController.Play(audioEatState);
@@ -493,8 +494,8 @@ public class EatSceneController : SceneController, ISingleTouchObserver, IMonste
         m_EatChewAudioTriggerFrame = Monster.AudioController.LoadAudioClip(audioState);
 
         SetFoodBitsColor();
-        FoodBitInner.GetComponent<CalterelEngine.MeshAnimator>().Play();
-        FoodBitOuter.GetComponent<CalterelEngine.MeshAnimator>().Play();
+        FoodBitInner.GetComponent<SagoEngine.MeshAnimator>().Play();
+        FoodBitOuter.GetComponent<SagoEngine.MeshAnimator>().Play();
         Monster.Animator.Play(Monster.States.Eat);
         Monster.Head.IdleMotionState = MonsterHead.IdleMotionStates.Idle;
     }
@@ -570,12 +571,12 @@ public class EatSceneController : SceneController, ISingleTouchObserver, IMonste
         {
             if (FoodBitInner)
             {
-                FoodBitInner.GetComponent<CalterelEngine.MeshAnimator>().Stop();
+                FoodBitInner.GetComponent<SagoEngine.MeshAnimator>().Stop();
             }
 
             if (FoodBitOuter)
             {
-                FoodBitOuter.GetComponent<CalterelEngine.MeshAnimator>().Stop();
+                FoodBitOuter.GetComponent<SagoEngine.MeshAnimator>().Stop();
             }
 
             AddFoodBits();
@@ -671,7 +672,7 @@ public class EatSceneController : SceneController, ISingleTouchObserver, IMonste
         foreach (MonsterEye eye in eyes)
         {
             // The eyes get the BrushingAwaitingBrushing state.
-            Monster.Animator.Play(eye, Monster.States.BrushingAwaitingBrushing);
+            Monster.Animator.Play(eye, Monster.States.BrushingAwaitingBrushing, 0);
         }
     }
 }

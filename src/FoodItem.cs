@@ -1,4 +1,5 @@
 using SagoTouch;
+using Touch = SagoTouch.Touch;
 using UnityEngine;
 
 /// <summary>

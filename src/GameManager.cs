@@ -2,9 +2,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using BelreVo;
-using CalterelApp;
-using CalterelAudio;
-using CalterelNavigation;
+using SagoApp;
+using SagoAudio;
+using SagoNavigation;
 using UnityEngine;
 
 public class GameManager : MonoBehaviour
@@ -204,7 +204,7 @@ public class GameManager : MonoBehaviour
 			}
 			
 			// Check the Android version
-			if (CalterelBiz.Controller.Instance && Convert.ToInt32(CalterelBiz.Controller.Instance.Native.OperatingSystemVersion) <= 15)
+			if (SagoBiz.Controller.Instance && Convert.ToInt32(SagoBiz.Controller.Instance.Native.OperatingSystemVersion) <= 15)
 				return true;
 			
 			return false;

@@ -1,6 +1,7 @@
 using UnityEngine;
-using CalterelApp;
-using CalterelMesh;
+using SagoApp;
+using Gradient = SagoApp.Gradient;
+using SagoMesh;
 
 public class HalloweenTitleArt : MonoBehaviour
 {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using CalterelNavigation;
+using SagoNavigation;
 
 public class HalloweenTransitionColor : MonoBehaviour
 {

@@ -11,10 +11,10 @@ public class MonsterPicker : MonoBehaviour
 	const float HIDE_THRESHOLD = 50.0f;
 	const float SHOW_THRESHOLD = 25.0f;
 	
-	public CalterelTouch.Touch CurrentTouch { get; private set; }
+	public SagoTouch.Touch CurrentTouch { get; private set; }
 	public int TapCount { get; private set; }
 	
-	public bool DetectTouch (CalterelTouch.Touch touch, Action<int> onTouchEnded, Action onNewMonster)
+	public bool DetectTouch (SagoTouch.Touch touch, Action<int> onTouchEnded, Action onNewMonster)
 	{
 		bool detected = DetectTouchMonster(touch);
 		
@@ -77,7 +77,7 @@ public class MonsterPicker : MonoBehaviour
 		MoveMonster();
 	}
 	
-	private bool DetectTouchMonster (CalterelTouch.Touch touch)
+	private bool DetectTouchMonster (SagoTouch.Touch touch)
 	{
 		// Return false if you already have a touch.
 		if (CurrentTouch != null)
@@ -100,7 +100,7 @@ public class MonsterPicker : MonoBehaviour
 		return false;
 	}
 	
-	private void PushMonsterHead (CalterelTouch.Touch touch, Vector3 point)
+	private void PushMonsterHead (SagoTouch.Touch touch, Vector3 point)
 	{
 		Monster.AudioController.LoadAudioClip(MonsterAudioController.States.Move);
 		Monster.AudioController.Play(MonsterAudioController.States.Move);
@@ -112,7 +112,7 @@ public class MonsterPicker : MonoBehaviour
 		headController.AddForceForTouch(touch, 3*TapCount);
 	}
 	
-	private void GrabMonster (CalterelTouch.Touch touch, Vector3 point)
+	private void GrabMonster (SagoTouch.Touch touch, Vector3 point)
 	{
 		CurrentTouch = touch;
 		DragOffset = Monster.Transform.position - point;
@@ -209,7 +209,7 @@ public class MonsterPicker : MonoBehaviour
 		return MonsterAnchorPosition;
 	}
 	
-	private bool TouchIsAboveSlime (CalterelTouch.Touch touch)
+	private bool TouchIsAboveSlime (SagoTouch.Touch touch)
 	{
 		var t = Camera.ScreenToWorldPoint((Vector3)touch.Position);
 		// Touches above the back slime surface are ignored.

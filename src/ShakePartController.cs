@@ -6,11 +6,11 @@ using UnityEngine;
 public class ShakePartController : MonoBehaviour
 {
 	public BelreVo.MonsterPart MonsterPart { get; set; }
-	public CalterelTouch.Touch CurrentTouch { get; set; }
+	public SagoTouch.Touch CurrentTouch { get; set; }
 	public float EaseAmount { get; set; }
 	private Vector3 BasePosition;
 
-	public void OnTouchMoved(CalterelTouch.Touch touchPt, BelreVo.Monster.Parts partId, float easeAmount)
+	public void OnTouchMoved(SagoTouch.Touch touchPt, BelreVo.Monster.Parts partId, float easeAmount)
 	{
 		if (MonsterPart == null)
 			return;

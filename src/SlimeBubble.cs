@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using CalterelTouch;
-using CalterelEngine;
-using Touch = CalterelTouch.Touch;
+using SagoTouch;
+using SagoEngine;
+using Touch = SagoTouch.Touch;
 
 public class SlimeBubble : MonoBehaviour, IMeshAnimatorDelegate
 {

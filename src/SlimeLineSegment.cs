@@ -1,6 +1,6 @@
 using UnityEngine;
-using CalterelEngine;
-using CalterelTouch;
+using SagoEngine;
+using SagoTouch;
 
 public class SlimeLineSegment : MonoBehaviour
 {

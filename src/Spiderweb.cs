@@ -1,5 +1,5 @@
 using UnityEngine;
-using CalterelApp;
+using SagoApp;
 
 public class Spiderweb : MonoBehaviour
 {

@@ -40,8 +40,8 @@ public class ToothBrush : ActivityItem
 			// to 0.
 			mCurrentOrientation = value;
 			string animator_name = GetAnimatorName(mCurrentOrientation);
-			var meshset = GetComponent<CalterelEngine.MeshSet>();
-			meshset.Activate(animator_name, delegate(CalterelEngine.MeshSetElement element) {
+			var meshset = GetComponent<SagoEngine.MeshSet>();
+			meshset.Activate(animator_name, delegate(SagoEngine.MeshSetElement element) {
 				if (element.Animator && !element.Animator.IsPlaying)
 				{
 					element.Animator.Play();
@@ -52,7 +52,7 @@ public class ToothBrush : ActivityItem
 		}
 	}
 	
-	private CalterelEngine.MeshSetElement mActiveBrush;
+	private SagoEngine.MeshSetElement mActiveBrush;
 	
 	private BubbleManager mBubbleManager;
 	
@@ -60,7 +60,7 @@ public class ToothBrush : ActivityItem
 	
 	// DELEGATOR INTERFACE --------------------------------------------
 	
-	public override bool DetectTouch(CalterelTouch.Touch touch)
+	public override bool DetectTouch(SagoTouch.Touch touch)
 	{
 		// Relies on Start having set an orientation, since it reads mActiveBrush without a null
 		// check.
@@ -68,7 +68,7 @@ public class ToothBrush : ActivityItem
 		return bool_result;
 	}
 	
-	public override void Grab(CalterelTouch.Touch touch)
+	public override void Grab(SagoTouch.Touch touch)
 	{
 		base.Grab(touch);
 		// Clears any tilt left from rocking before the back-facing mesh is shown.
@@ -137,7 +137,7 @@ public class ToothBrush : ActivityItem
 		{
 			var enclosure = this.transform.Find("Bounds").gameObject;
 			((IToothBrushDelegate)Delegate).OnBrushMove(CurrentTouch, enclosure.GetComponent<Renderer>().bounds);
-			StepPositionToward(TouchToWorldPosition(CurrentTouch));
+			StepPositionToward(TouchToWorldPosition(CurrentTouch), DRAG_EASING);
 			Transform.position = ClampedDragPosition(Transform.position);
 		}
 	}

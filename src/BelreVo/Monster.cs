@@ -44,7 +44,8 @@ namespace BelreVo {
         Intro,
         PaintReveal,
         Regenerate,
-        Scared
+        Scared,
+        None
     }
 
     public enum Parts {
@@ -673,7 +674,7 @@ namespace BelreVo {
     /// maps it to the wrong animation name or throws out of range.
     /// </summary>
     private static List<String> stateStrings = new List<String> {
-        "accessories_anticipate_accessories", "accessories_anticipate_accessories_loop", "accessories_back_to_idle", "accessories_intro", "accessories_reaction", "accessories_select_item", "accessories_select_item_loop", "blink", "brushing_awaiting_brushing", "brushing_bite_toothbrush", "brushing_idle", "brushing_idle_to_brushing", "brushing_intro", "brushing_loop", "brushing_mouth_opening", "brushing_reveal", "brushing_to_idle", "eat", "eat_anticipate_food", "eat_anticipate_food_loop", "eat_burp", "eat_dropped_food", "eat_intro", "idle", "idle_roar", "intro", "paint_reveal", "regenerate", "scared"
+        "accessories_anticipate_accessories", "accessories_anticipate_accessories_loop", "accessories_back_to_idle", "accessories_intro", "accessories_reaction", "accessories_select_item", "accessories_select_item_loop", "blink", "brushing_awaiting_brushing", "brushing_bite_toothbrush", "brushing_idle", "brushing_idle_to_brushing", "brushing_intro", "brushing_loop", "brushing_mouth_opening", "brushing_reveal", "brushing_to_idle", "eat", "eat_anticipate_food", "eat_anticipate_food_loop", "eat_burp", "eat_dropped_food", "eat_intro", "idle", "idle_roar", "intro", "paint_reveal", "regenerate", "scared", "none"
     };
 }
 }

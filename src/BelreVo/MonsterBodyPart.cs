@@ -249,7 +249,7 @@ namespace BelreVo
 			get
 			{
 				// Only the head gets the head prefab. Every other Id uses the neck prefab.
-				string path = ComponentsPath + (Id == Ids.Head ? "HeadQuad" : "NeckQuad");
+				string path = ComponentsPath + (Id == Monster.Parts.Head ? "HeadQuad" : "NeckQuad");
 				GameObject prefab = (GameObject)Resources.Load(path, typeof(GameObject));
 				return prefab;
 			}
@@ -259,7 +259,7 @@ namespace BelreVo
 		{
 			get
 			{
-				string path = ComponentsPath + (Id == Ids.Head ? "HeadStencil" : "NeckStencil");
+				string path = ComponentsPath + (Id == Monster.Parts.Head ? "HeadStencil" : "NeckStencil");
 				GameObject prefab = (GameObject)Resources.Load(path, typeof(GameObject));
 				return prefab;
 			}

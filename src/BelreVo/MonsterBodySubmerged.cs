@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using SagoEngine;
-using Sago;
 
 namespace BelreVo
 {

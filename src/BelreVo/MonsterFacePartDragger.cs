@@ -291,7 +291,7 @@ namespace BelreVo
 		{
 			// Returns true so the caller releases the part; the part is not moved on its final
 			// frame.
-			if(touch.Phase == TouchPhase.Cancelled || touch.Phase == TouchPhase.Ended)
+			if(touch.Phase == SagoTouch.TouchPhase.Cancelled || touch.Phase == SagoTouch.TouchPhase.Ended)
 			{
 				return true;
 			}

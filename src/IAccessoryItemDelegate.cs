@@ -1,0 +1,5 @@
+/// <summary>
+/// Activity item callbacks for accessories; AccessorySceneManager implements it.
+/// </summary>
+public interface IAccessoryItemDelegate : IActivityItemDelegate {
+}

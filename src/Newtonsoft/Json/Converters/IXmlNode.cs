@@ -1,0 +1,6 @@
+namespace Newtonsoft.Json.Converters
+{
+	internal interface IXmlNode
+	{
+	}
+}
