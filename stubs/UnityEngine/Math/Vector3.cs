@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: 3D vector value type.
 using System;
+using System.Globalization;
 
 namespace UnityEngine
 {
@@ -67,5 +68,10 @@ namespace UnityEngine
 
 		public override bool Equals(object other) { return other is Vector3 v && x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z); }
 		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2); }
+
+		public override string ToString()
+		{
+			return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
+		}
 	}
 }
