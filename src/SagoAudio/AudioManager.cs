@@ -24,11 +24,15 @@ namespace SagoAudio
 			}
 		}
 
-		// The stored master level. The engine stand-in has no global listener volume to apply it to.
+		// The stored master level, applied to the listener when set.
 		public float Volume
 		{
 			get { return m_Volume; }
-			set { m_Volume = value; }
+			set
+			{
+				m_Volume = value;
+				AudioListener.volume = value;
+			}
 		}
 
 		void OnApplicationQuit()

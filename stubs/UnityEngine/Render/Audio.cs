@@ -3,6 +3,11 @@ using System;
 
 namespace UnityEngine
 {
+	public static class AudioListener
+	{
+		public static float volume = 1;
+	}
+
 	public sealed class AudioClip : Object
 	{
 		public float length { get; private set; }
