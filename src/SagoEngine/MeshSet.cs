@@ -11,8 +11,8 @@ namespace SagoEngine
 
 		public MeshSetElement ActiveElement { get; private set; }
 
-		// The direct children, read on first use: the component is often added at runtime, to
-		// inactive objects whose Awake has not run.
+		// The direct children that carry a MeshSetElement, read on first use: the component is often
+		// added at runtime, to inactive objects whose Awake has not run.
 		List<MeshSetElement> Elements
 		{
 			get
@@ -22,7 +22,11 @@ namespace SagoEngine
 					mElements = new List<MeshSetElement>();
 					foreach (Transform child in transform)
 					{
-						mElements.Add(new MeshSetElement(child.gameObject));
+						MeshSetElement element = child.GetComponent<MeshSetElement>();
+						if (element != null)
+						{
+							mElements.Add(element);
+						}
 					}
 				}
 				return mElements;
@@ -40,7 +44,7 @@ namespace SagoEngine
 			{
 				if (element != active)
 				{
-					element.GameObject.SetActive(false);
+					element.gameObject.SetActive(false);
 					if (deactivate != null)
 					{
 						deactivate(element);
@@ -49,7 +53,7 @@ namespace SagoEngine
 			}
 			if (active != null)
 			{
-				active.GameObject.SetActive(true);
+				active.gameObject.SetActive(true);
 				if (activate != null)
 				{
 					activate(active);
@@ -66,7 +70,7 @@ namespace SagoEngine
 		{
 			foreach (MeshSetElement element in Elements)
 			{
-				if (element.GameObject.name == name)
+				if (element.gameObject.name == name)
 				{
 					return element;
 				}

@@ -2,17 +2,11 @@ using UnityEngine;
 
 namespace SagoEngine
 {
-	public class MeshSetElement
+	// Marks a child of a MeshSet as one of its elements.
+	public class MeshSetElement : MonoBehaviour
 	{
-		internal MeshSetElement(GameObject gameObject)
-		{
-			GameObject = gameObject;
-		}
+		public MeshAnimator Animator { get { return GetComponent<MeshAnimator>(); } }
 
-		internal GameObject GameObject { get; private set; }
-
-		public MeshAnimator Animator { get { return GameObject.GetComponent<MeshAnimator>(); } }
-
-		public Renderer Renderer { get { return GameObject.GetComponent<Renderer>(); } }
+		public Renderer Renderer { get { return GetComponent<Renderer>(); } }
 	}
 }

@@ -148,6 +148,7 @@ namespace Placeholders
 				var element = Content.Node(state, node);
 				element.AddComponent<MeshFilter>().sharedMesh = mesh;
 				element.AddComponent<MeshRenderer>().sharedMaterial = material;
+				element.AddComponent<MeshSetElement>();
 				var animator = element.AddComponent<MeshAnimator>();
 				animator.m_AnimationAssetPath = "MonsterResources/Animations/" + partName + "/" + sub + "_" + state + ".asset";
 				// Intro and Regenerate belong to no asset group, so no pack brings them: the part carries them.
@@ -193,7 +194,7 @@ namespace Placeholders
 			// MonsterLigament shows the Base element named for the part; SlimeLineSegment lays out five pieces.
 			var bases = Content.Node("Base", component.transform).transform;
 			foreach (string part in new[] { "Eye", "Horn1", "Horn2", "Mouth" })
-				Content.Visual(Content.Node(part, bases), 100, 100);
+				Content.Visual(Content.Node(part, bases), 100, 100).AddComponent<MeshSetElement>();
 			foreach (string segment in new[] { "SegmentA", "SegmentB" })
 			{
 				var pieces = Content.Node(segment, component.transform).transform;

@@ -130,7 +130,7 @@ namespace Placeholders
 				brush.AddComponent<MeshSet>();
 				foreach (var element in new[] { "Toothpaste", "HalfPaste", "NoToothpaste", "Back", "ThreeQuarterUp", "ThreeQuarterDown" })
 				{
-					PersistentContent.Animated(Content.Visual(Content.Node(element, brush.transform), 220, 60), 4);
+					PersistentContent.Animated(Content.Visual(Content.Node(element, brush.transform), 220, 60), 4).AddComponent<MeshSetElement>();
 				}
 				brush.AddComponent<BubbleManager>();
 				PersistentContent.Sounding(brush, 2);
