@@ -42,11 +42,6 @@ namespace Game.Tests
 			return (T)target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
 		}
 
-		static void Step(TouchPhase phase, Vector2 position)
-		{
-			World.Touch(phase, position);
-		}
-
 		static Color PixelOf(RenderTexture texture, int x, int y)
 		{
 			var pixel = new Texture2D(1, 1, TextureFormat.ARGB32, false);
@@ -75,7 +70,6 @@ namespace Game.Tests
 		public void TouchesReachTheEatSceneThroughTheDispatcher()
 		{
 			World.Start("EatScene");
-			var scene = Object.FindObjectOfType<EatSceneController>();
 			FoodItem food = null;
 			Assert.True(World.Until(() => (food = Object.FindObjectsOfType<FoodItem>().FirstOrDefault(f => f.CurrentState == ActivityItem.States.Float)) != null));
 			var before = new Recorder { Claims = false };
@@ -84,15 +78,15 @@ namespace Game.Tests
 			TouchDispatcher.Instance.Add(after, -1, true);
 
 			var start = World.ScreenOf(food);
-			Step(TouchPhase.Began, start);
+			World.Touch(TouchPhase.Began, start);
 			Assert.Equal(1.05f, food.transform.localScale.x, 3);
 			// Less than MIN_DIST_FOR_EAT in all: the food stays afloat; past it the food is grabbed.
-			Step(TouchPhase.Moved, start + new Vector2(8, 0));
-			Step(TouchPhase.Moved, start + new Vector2(16, 0));
+			World.Touch(TouchPhase.Moved, start + new Vector2(8, 0));
+			World.Touch(TouchPhase.Moved, start + new Vector2(16, 0));
 			Assert.Equal(ActivityItem.States.Float, food.CurrentState);
-			Step(TouchPhase.Moved, start + new Vector2(24, 0));
+			World.Touch(TouchPhase.Moved, start + new Vector2(24, 0));
 			Assert.Equal(ActivityItem.States.Drag, food.CurrentState);
-			Step(TouchPhase.Ended, start + new Vector2(24, 0));
+			World.Touch(TouchPhase.Ended, start + new Vector2(24, 0));
 			Assert.Equal(1f, food.transform.localScale.x, 3);
 			World.Frames(1);
 			Assert.NotEqual(ActivityItem.States.Drag, food.CurrentState);
@@ -102,7 +96,7 @@ namespace Game.Tests
 			Assert.Empty(after.Calls);
 			Assert.Empty(World.Errors);
 		}
-	
+
 		[Fact]
 		public void AShakeReachesTheDrawSceneAndClearsThePainting()
 		{
