@@ -1,0 +1,162 @@
+using System;
+using System.IO;
+using System.Linq;
+using BelreVo;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class AccessorySceneTests
+	{
+		static Transform Scene { get { return GameObject.Find("AccessoryScene").transform; } }
+		static Monster Monster { get { return GameManager.Instance.Monster; } }
+
+		// The floating prop or sticker clone, once it has risen.
+		static AccessoryItem Floating(string kind)
+		{
+			AccessoryItem item = null;
+			World.Until(() => (item = Scene.Find("ActiveAccessories").GetComponentsInChildren<AccessoryItem>().FirstOrDefault(i => i.name.StartsWith(kind) && i.CurrentState == ActivityItem.States.Float)) != null);
+			return item;
+		}
+
+		// Drags the item to a screen point, holds still there, and lets go.
+		static void Place(AccessoryItem item, Vector2 to)
+		{
+			var from = World.ScreenOf(item.transform.position);
+			World.Drag(from, to, 20, false);
+			for (int i = 0; i < 20; i++)
+				World.Touch(TouchPhase.Stationary, to);
+			World.Touch(TouchPhase.Ended, to);
+		}
+
+		static Vector2 ScreenOf(MonsterPart part)
+		{
+			return World.ScreenOf(part.transform.position);
+		}
+
+		static void Stamp(string kind, MonsterPart part)
+		{
+			Place(Floating(kind), ScreenOf(part));
+		}
+
+		static void TapButton(string name)
+		{
+			var button = Scene.Find(name);
+			World.Until(() => button.GetComponent<Renderer>().enabled);
+			World.Tap(World.ScreenOf(button.position));
+		}
+
+		static T Private<T>(object target, string field)
+		{
+			return (T)target.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(target);
+		}
+
+		// Done ends the round; true once the next DrawScene has loaded.
+		static bool CompleteRound()
+		{
+			TapButton("DoneButton");
+			return World.Until(() => Application.loadedLevelName == "DrawScene", 3000);
+		}
+
+		[Fact]
+		public void DroppingOnTheMonsterStampsItAndElsewhereItSinks()
+		{
+			World.Start("AccessoryScene");
+			var prop = Floating("Prop");
+			Place(prop, ScreenOf(Monster.Head));
+
+			Assert.Equal(ActivityItem.States.Stamped, prop.CurrentState);
+			Assert.Same(Monster.Head.transform, prop.transform.parent);
+			Assert.Contains(prop, Monster.Head.AccessoryItems);
+			Assert.Same(prop.StampedMaterial, prop.GetComponent<Renderer>().sharedMaterial);
+			Assert.Equal(349.9f, prop.transform.position.z, 3);
+			var x = prop.transform.position.x;
+			Monster.Head.transform.position += Vector3.right * 100;
+			Assert.Equal(x + 100, prop.transform.position.x, 3);
+			Assert.NotSame(prop, Floating("Prop"));
+
+			var sticker = Floating("Sticker");
+			Place(sticker, new Vector2(900, 500));
+			Assert.Equal(ActivityItem.States.Drop, sticker.CurrentState);
+			Assert.True(World.Until(() => !sticker));
+			Assert.NotNull(Floating("Sticker"));
+			Assert.Empty(World.Errors);
+		}
+
+		[Fact]
+		public void ShakingKnocksStampedAccessoriesOff()
+		{
+			World.Start("AccessoryScene");
+			Stamp("Prop", Monster.Head);
+			var prop = Monster.Head.AccessoryItems.Single();
+			World.Seconds(1);
+			World.Shake();
+
+			Assert.Equal(ActivityItem.States.Drop, prop.CurrentState);
+			Assert.True(World.Until(() => !prop));
+			Assert.Empty(World.Errors);
+		}
+
+		[Fact]
+		public void PhotoShowsAPolaroidSavesAPngAndEndsTheActivity()
+		{
+			World.Start("AccessoryScene");
+			EngineHost.PersistentDataPath = Directory.CreateTempSubdirectory().FullName;
+			Stamp("Prop", Monster.Head);
+			TapButton("PhotoButton");
+			var polaroid = Scene.Find("Polaroid").GetComponent<Polaroid>();
+			Assert.True(World.Until(() => polaroid.DidArrive, 600));
+
+			Assert.True(polaroid.GetComponent<Renderer>().enabled);
+			Assert.NotNull(polaroid.GetComponent<Renderer>().material.mainTexture);
+			var file = Directory.GetFiles(EngineHost.PersistentDataPath, "photo*.png").Single();
+			Assert.Equal(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, File.ReadAllBytes(file).Take(8).ToArray());
+			Assert.Contains("android.unity.plugin.SaveScreenshot.SaveImage(" + file + ", android.app.Activity)", EngineHost.AndroidCalls);
+
+			World.Seconds(2);
+			World.Tap(new Vector2(500, 400));
+			Assert.False(polaroid.GetComponent<Renderer>().enabled);
+			Assert.False(Scene.Find("ActiveAccessories").gameObject.activeSelf);
+			Assert.True(World.Until(() => Monster.Animator.CurrentState == Monster.States.Scared, 600));
+			Assert.Empty(World.Errors);
+		}
+
+		[Fact]
+		public void DonePlaysTheOutroAndLoadsTheNextMonster()
+		{
+			World.Start("AccessoryScene");
+			var first = Monster;
+			var order = Private<System.Collections.Generic.List<int>>(GameManager.Instance, "m_MonsterIndeces");
+			Stamp("Prop", Monster.Head);
+			TapButton("DoneButton");
+			Assert.True(World.Until(() => first.Animator.CurrentState == Monster.States.Scared, 600));
+			Assert.True(World.Until(() => Application.loadedLevelName == "DrawScene", 3000));
+			World.Frames(2);
+
+			Assert.False(first);
+			Assert.Equal(1, GameManager.Instance.NumRoundsComplete);
+			Assert.Equal("Monster" + order[1], Monster.name);
+			Assert.Empty(World.Errors);
+		}
+
+		[Fact]
+		public void HomeButtonFromTheSecondRoundGoesToTitle()
+		{
+			World.Start("AccessoryScene");
+			Stamp("Prop", Monster.Head);
+			Assert.True(CompleteRound());
+			Assert.Null(GameObject.Find("HomeButton"));
+			GameObject home = null;
+			Assert.True(World.Until(() => (home = GameObject.Find("HomeButton")) && home.GetComponent<Renderer>().enabled, 120));
+
+			World.Tap(new Vector2(50, 718));
+			Assert.True(World.Until(() => Application.loadedLevelName == "Title", 600));
+			World.Seconds(1);
+			Assert.Equal(0, GameManager.Instance.NumRoundsComplete);
+			Assert.Null(Private<Monster>(GameManager.Instance, "m_Monster"));
+			Assert.False(home.GetComponent<Renderer>().enabled);
+			Assert.Empty(World.Errors);
+		}
+	}
+}
