@@ -158,5 +158,70 @@ namespace Game.Tests
 			Assert.False(home.GetComponent<Renderer>().enabled);
 			Assert.Empty(World.Errors);
 		}
+
+		[Fact]
+		public void AnAccessoryLandsOnTheHighestPartItTouchesButNotTheNeckUnderTheSlime()
+		{
+			World.Start("AccessoryScene");
+			foreach (var part in new MonsterPart[] { Monster.Head, Monster.GetPart(Monster.Parts.Eye1), Monster.Neck })
+			{
+				var prop = Floating("Prop");
+				Place(prop, ScreenOf(part));
+				Assert.Same(part.transform, prop.transform.parent);
+			}
+
+			var sticker = Floating("Sticker");
+			var underSlime = World.ScreenOf(GameManager.Instance.Slime.Middle.Surface) - Vector2.up * 15;
+			Assert.Same(Monster.Neck, Monster.HitDetector.Detect(underSlime, true));
+			Place(sticker, underSlime);
+			Assert.Equal(ActivityItem.States.Drop, sticker.CurrentState);
+			Assert.Empty(World.Errors);
+		}
+
+		[Fact]
+		public void PastTheLimitTheOldestGoesAndAShakeKnocksOffAtMostTheNewest()
+		{
+			World.Start("AccessoryScene");
+			EngineHost.AndroidGLRenderer = "PowerVR SGX 540"; // a slow device: 50 stamps, 6 shaken off
+			var fast = Scene;
+			GameManager.Instance.GoToScene("AccessoryScene", 0);
+			Assert.True(World.Until(() => !fast && GameObject.Find("AccessoryScene")));
+			var stamped = new System.Collections.Generic.List<AccessoryItem>();
+			for (int i = 0; i < 51; i++)
+			{
+				var item = Floating(i % 2 == 0 ? "Prop" : "Sticker");
+				Place(item, ScreenOf(Monster.Head));
+				stamped.Add(item);
+			}
+
+			Assert.False(stamped[0]);
+			Assert.All(stamped.Skip(1), item => Assert.Equal(ActivityItem.States.Stamped, item.CurrentState));
+			Assert.Equal(349.9f, stamped[1].transform.position.z, 3);
+			Assert.Equal(350 - 5.0f, stamped[50].transform.position.z, 3);
+
+			World.Seconds(1);
+			World.Shake();
+			Assert.All(stamped.Skip(45), item => Assert.Equal(ActivityItem.States.Drop, item.CurrentState));
+			Assert.All(stamped.Skip(1).Take(44), item => Assert.Equal(ActivityItem.States.Stamped, item.CurrentState));
+			Assert.Empty(World.Errors);
+		}
+
+		[Fact]
+		public void RoundsWalkTheShuffledSevenAndCount()
+		{
+			World.Start("AccessoryScene");
+			var order = Private<System.Collections.Generic.List<int>>(GameManager.Instance, "m_MonsterIndeces");
+			Assert.Equal(Enumerable.Range(1, 7), order.OrderBy(i => i));
+			for (int round = 1; round <= 8; round++)
+			{
+				Assert.Equal("Monster" + order[(round - 1) % 7], Monster.name);
+				Stamp("Prop", Monster.Head);
+				Assert.True(CompleteRound());
+				Assert.Equal(round, GameManager.Instance.NumRoundsComplete);
+				GameManager.Instance.GoToScene("AccessoryScene", 0);
+				Assert.True(World.Until(() => Application.loadedLevelName == "AccessoryScene"));
+			}
+			Assert.Empty(World.Errors);
+		}
 	}
 }
