@@ -1,0 +1,125 @@
+using System.Linq;
+using System.Reflection;
+using BelreVo;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class EatSceneTests
+	{
+		static Monster M { get { return GameManager.Instance.Monster; } }
+		static EatSceneController Controller { get { return GameObject.Find("EatScene").GetComponent<EatSceneController>(); } }
+		static MonsterMouth Mouth { get { return (MonsterMouth)M.GetPart(Monster.Parts.Mouth); } }
+
+		static FoodItem FloatingFood()
+		{
+			FoodItem item = null;
+			Assert.True(World.Until(() => (item = GameObject.Find("EatScene").transform.Find("FoodStash").GetComponentsInChildren<FoodItem>()
+				.FirstOrDefault(f => f.CurrentState == ActivityItem.States.Float)) != null, 1500));
+			return item;
+		}
+
+		// Drags the food to a screen point, holds it there still, then lets go.
+		static void DragFood(FoodItem item, Vector2 to)
+		{
+			var from = World.ScreenOf(item.transform.position);
+			World.Drag(from, to, 40, false);
+			for (int i = 0; i < 30; i++)
+				World.Touch(TouchPhase.Stationary, to);
+			World.Touch(TouchPhase.Ended, to);
+		}
+
+		// The eat check sees the head before the food tracker bends it, so aim a little above the drawn mouth.
+		static Vector2 MouthTarget { get { return World.ScreenOf(M.Mouth.Transform.position) + new Vector2(0, 50); } }
+
+		static void Feed(FoodItem item)
+		{
+			DragFood(item, MouthTarget);
+			Assert.True(World.Until(() => item.CurrentState == ActivityItem.States.Stashed, 1500));
+		}
+
+		[Fact]
+		public void FoodDraggedToTheMouthIsEatenAndTheNextRises()
+		{
+			World.Start("EatScene");
+			var food = FloatingFood();
+			var teeth = Mouth.TeethLower.TargetColorState;
+			DragFood(food, MouthTarget);
+			Assert.True(World.Until(() => food.CurrentState != ActivityItem.States.Drag && food.CurrentState != ActivityItem.States.Drop, 30));
+			Assert.Equal(ActivityItem.States.Feed, food.CurrentState);
+			Assert.Equal(Monster.States.Eat, M.Animator.CurrentState);
+			Assert.Equal(teeth + 1, Mouth.TeethLower.TargetColorState);
+			Assert.Equal(teeth + 1, Mouth.TeethUpper.TargetColorState);
+			Assert.True(World.Until(() => food.CurrentState == ActivityItem.States.Stashed, 600));
+			var next = FloatingFood();
+			Assert.NotSame(food, next);
+			Assert.Empty(World.Errors);
+		}
+
+		[Fact]
+		public void FoodLetGoAwayFromTheMouthSplashesAndFloatsAgain()
+		{
+			World.Start("EatScene");
+			var food = FloatingFood();
+			var at = World.ScreenOf(food.transform.position);
+			DragFood(food, new Vector2(at.x, at.y + 250));
+			Assert.True(World.Until(() => food.CurrentState == ActivityItem.States.Float, 300));
+			Assert.Equal(Monster.States.EatDroppedFood, M.Animator.CurrentState);
+			// The monster puts the dropped food down and waits on the last frame; the food stays out to be regrabbed.
+			Assert.True(World.Until(() => M.Head.IsOnLastFrame, 600));
+			World.Frames(60);
+			Assert.Equal(ActivityItem.States.Float, food.CurrentState);
+			Feed(food);
+			Assert.Empty(World.Errors);
+		}
+
+		[Fact]
+		public void FoodThrownOffTheSideSinksAndTheNextComes()
+		{
+			World.Start("EatScene");
+			var food = FloatingFood();
+			var at = World.ScreenOf(food.transform.position);
+			DragFood(food, new Vector2(1200, at.y + 150));
+			Assert.True(World.Until(() => food.CurrentState == ActivityItem.States.Stashed, 600));
+			var next = FloatingFood();
+			Assert.NotSame(food, next);
+			Assert.Empty(World.Errors);
+		}
+
+		[Fact]
+		public void SwappingTheMouthSwapsTheFoodBits()
+		{
+			World.Start("EatScene");
+			FloatingFood();
+			var old = Mouth;
+			var bits = old.TeethLower.Transform.Find("FoodBitsMouth" + old.TypeIndex + "(Clone)");
+			Assert.NotNull(bits);
+			var at = World.ScreenOf(old.transform.position);
+			World.Drag(at, at + new Vector2(-350, -250), 60, false);
+			World.Touch(TouchPhase.Ended, at + new Vector2(-350, -250));
+			Assert.NotSame(old, Mouth);
+			var fresh = Mouth.TeethLower.Transform.Find("FoodBitsMouth" + Mouth.TypeIndex + "(Clone)");
+			Assert.NotNull(fresh);
+			Feed(FloatingFood());
+			Assert.True(fresh.Find("Inner").GetComponent<SagoEngine.MeshAnimator>().IsPlaying || fresh.Find("Inner").GetComponent<SagoEngine.MeshAnimator>().CurrentFrame > 0);
+			Assert.Empty(World.Errors);
+		}
+
+		[Fact]
+		public void ThreeFoodsMakeTheMonsterBurpAndLoadTheBrushScene()
+		{
+			World.Start("EatScene");
+			for (int i = 0; i < 3; i++)
+			{
+				Assert.Equal("EatScene", Application.loadedLevelName);
+				Feed(FloatingFood());
+			}
+			Assert.True(World.Until(() => M.Animator.CurrentState == Monster.States.EatBurp, 600));
+			Assert.Null(Mouth.TeethLower.Transform.Find("FoodBitsMouth" + Mouth.TypeIndex + "(Clone)"));
+			Assert.Equal(MonsterTeeth.ColorState.DarkBeige, Mouth.TeethLower.TargetColorState);
+			Assert.True(World.Until(() => Application.loadedLevelName == "BrushScene", 1500));
+			Assert.Empty(World.Errors);
+		}
+	}
+}
