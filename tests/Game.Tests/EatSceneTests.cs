@@ -121,5 +121,31 @@ namespace Game.Tests
 			Assert.True(World.Until(() => Application.loadedLevelName == "BrushScene", 1500));
 			Assert.Empty(World.Errors);
 		}
+
+		[Fact]
+		public void FoodIsEatenOnlyWhenLetGoSlowlyInsideTheMouthHole()
+		{
+			World.Start("EatScene");
+			var food = FloatingFood();
+			// Flung sideways straight through the hole: too fast to be eaten.
+			var hole = World.ScreenOf(M.Mouth.Bounds.center);
+			World.Drag(World.ScreenOf(food.transform.position), hole + new Vector2(-250, 0), 40, false);
+			for (int i = 0; i < 30; i++)
+				World.Touch(TouchPhase.Stationary, hole + new Vector2(-250, 0));
+			World.Touch(TouchPhase.Moved, hole + new Vector2(100, 0));
+			World.Touch(TouchPhase.Ended, hole + new Vector2(100, 0));
+			Assert.True(World.Until(() => food.CurrentState == ActivityItem.States.Float || food.CurrentState == ActivityItem.States.Stashed, 600));
+			// Let go slowly beside the mouth: falls past it.
+			food = FloatingFood();
+			DragFood(food, World.ScreenOf(M.Mouth.Bounds.center) + new Vector2(220, 50));
+			Assert.True(World.Until(() => food.CurrentState == ActivityItem.States.Float, 600));
+			Assert.Equal(MonsterTeeth.ColorState.White, Mouth.TeethLower.TargetColorState);
+			// With no hole shown (its state not loaded) a 300 by 200 box round the mouth counts instead.
+			DragFood(food, World.ScreenOf(M.Mouth.Transform.position) + new Vector2(120, 50));
+			Mouth.Hole.MeshSet.Activate("none", null, null);
+			Assert.True(World.Until(() => food.CurrentState != ActivityItem.States.Drag && food.CurrentState != ActivityItem.States.Drop, 30));
+			Assert.Equal(ActivityItem.States.Feed, food.CurrentState);
+			Assert.Empty(World.Errors);
+		}
 	}
 }
