@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using BelreVo;
 using UnityEngine;
 using Xunit;
@@ -9,7 +8,6 @@ namespace Game.Tests
 	public class EatSceneTests
 	{
 		static Monster M { get { return GameManager.Instance.Monster; } }
-		static EatSceneController Controller { get { return GameObject.Find("EatScene").GetComponent<EatSceneController>(); } }
 		static MonsterMouth Mouth { get { return (MonsterMouth)M.GetPart(Monster.Parts.Mouth); } }
 
 		static FoodItem FloatingFood()
@@ -18,6 +16,11 @@ namespace Game.Tests
 			Assert.True(World.Until(() => (item = GameObject.Find("EatScene").transform.Find("FoodStash").GetComponentsInChildren<FoodItem>()
 				.FirstOrDefault(f => f.CurrentState == ActivityItem.States.Float)) != null, 1500));
 			return item;
+		}
+
+		static int OutOfStash()
+		{
+			return GameObject.Find("EatScene").transform.Find("FoodStash").GetComponentsInChildren<FoodItem>().Count(f => f.CurrentState != ActivityItem.States.Stashed);
 		}
 
 		// Drags the food to a screen point, holds it there still, then lets go.
@@ -70,6 +73,7 @@ namespace Game.Tests
 			Assert.True(World.Until(() => M.Head.IsOnLastFrame, 600));
 			World.Frames(60);
 			Assert.Equal(ActivityItem.States.Float, food.CurrentState);
+			Assert.Equal(1, OutOfStash());
 			Feed(food);
 			Assert.Empty(World.Errors);
 		}
@@ -81,7 +85,10 @@ namespace Game.Tests
 			var food = FloatingFood();
 			var at = World.ScreenOf(food.transform.position);
 			DragFood(food, new Vector2(1200, at.y + 150));
+			// It splashes off screen and sinks while the monster has put the dropped food down; then the next rises.
 			Assert.True(World.Until(() => food.CurrentState == ActivityItem.States.Stashed, 600));
+			Assert.Equal(Monster.States.EatDroppedFood, M.Animator.CurrentState);
+			Assert.Equal(MonsterTeeth.ColorState.White, Mouth.TeethLower.TargetColorState);
 			var next = FloatingFood();
 			Assert.NotSame(food, next);
 			Assert.Empty(World.Errors);
@@ -99,10 +106,13 @@ namespace Game.Tests
 			World.Drag(at, at + new Vector2(-350, -250), 60, false);
 			World.Touch(TouchPhase.Ended, at + new Vector2(-350, -250));
 			Assert.NotSame(old, Mouth);
+			Assert.NotEqual(old.TypeIndex, Mouth.TypeIndex);
 			var fresh = Mouth.TeethLower.Transform.Find("FoodBitsMouth" + Mouth.TypeIndex + "(Clone)");
 			Assert.NotNull(fresh);
-			Feed(FloatingFood());
-			Assert.True(fresh.Find("Inner").GetComponent<SagoEngine.MeshAnimator>().IsPlaying || fresh.Find("Inner").GetComponent<SagoEngine.MeshAnimator>().CurrentFrame > 0);
+			// The next bite colours and plays the new bits.
+			var food = FloatingFood();
+			Feed(food);
+			Assert.Equal((Color)food.FoodColor, fresh.Find("Inner").GetComponent<Renderer>().material.color);
 			Assert.Empty(World.Errors);
 		}
 
@@ -112,12 +122,14 @@ namespace Game.Tests
 			World.Start("EatScene");
 			for (int i = 0; i < 3; i++)
 			{
-				Assert.Equal("EatScene", Application.loadedLevelName);
+				Assert.NotEqual(Monster.States.EatBurp, M.Animator.CurrentState);
 				Feed(FloatingFood());
+				Assert.Equal((MonsterTeeth.ColorState)(i + 1), Mouth.TeethLower.TargetColorState);
 			}
 			Assert.True(World.Until(() => M.Animator.CurrentState == Monster.States.EatBurp, 600));
+			// The food bits are gone before the burp, and no fourth food rises.
 			Assert.Null(Mouth.TeethLower.Transform.Find("FoodBitsMouth" + Mouth.TypeIndex + "(Clone)"));
-			Assert.Equal(MonsterTeeth.ColorState.DarkBeige, Mouth.TeethLower.TargetColorState);
+			Assert.Equal(0, OutOfStash());
 			Assert.True(World.Until(() => Application.loadedLevelName == "BrushScene", 1500));
 			Assert.Empty(World.Errors);
 		}
