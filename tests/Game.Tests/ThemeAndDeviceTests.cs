@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using BelreVo;
+using SagoNavigation;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class ThemeAndDeviceTests
+	{
+		static readonly Color32 HalloweenBG = new Color32(45, 64, 81, 255);
+
+		static Transform Scene(string name)
+		{
+			return GameObject.Find(name).transform;
+		}
+
+		static Transform Web
+		{
+			get { return GameManager.Instance.transform.Find("Spiderweb"); }
+		}
+
+		static bool IsHalloweenBG(Camera camera)
+		{
+			return ((Color32)camera.backgroundColor).Equals(HalloweenBG);
+		}
+
+		// The game starts at the title (which holds the biz controller); the device is set before the scene loads.
+		static void StartOnDevice(string scene, string theme, string glRenderer, int osVersion, bool bizController = true)
+		{
+			World.Start("Title", theme);
+			if (!bizController)
+				UnityEngine.Object.DestroyImmediate(SagoBiz.Controller.Instance.gameObject);
+			EngineHost.AndroidGLRenderer = glRenderer;
+			EngineHost.AndroidOSVersion = osVersion;
+			EngineHost.LoadScene(scene);
+			World.Frames(1);
+		}
+
+		static T Private<T>(object target, string name)
+		{
+			var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+			return (T)target.GetType().GetProperty(name, flags).GetValue(target);
+		}
+
+		[Theory]
+		[InlineData("halloween", true)]
+		[InlineData("default", false)]
+		[InlineData("christmas", false)]
+		public void HalloweenDrawSceneDropsTheWebAndTintsTheCamera(string theme, bool halloween)
+		{
+			World.Start("DrawScene", theme);
+			Assert.Equal(halloween, IsHalloweenBG(Scene("DrawScene").Find("Camera").GetComponent<Camera>()));
+			if (!halloween)
+			{
+				Assert.Null(Web);
+				return;
+			}
+			Assert.Equal(1320, Web.position.y, 1);
+			World.Seconds(3.5f);
+			Assert.Equal(320, Web.position.y, 1);
+			Assert.Single(GameManager.Instance.transform.Cast<Transform>(), t => t.name == "Spiderweb");
+			Assert.Empty(World.Errors);
+		}
+
+		[Theory]
+		[InlineData("halloween", true)]
+		[InlineData("default", false)]
+		public void HalloweenItemsComeFirstInTheStashesOrAreLeftOut(string theme, bool halloween)
+		{
+			World.Start("EatScene", theme);
+			Assert.Equal(halloween, IsHalloweenBG(Camera.main));
+			var food = Scene("EatScene").Find("FoodStash");
+			FoodItem first = null;
+			Assert.True(World.Until(() => (first = food.GetComponentsInChildren<FoodItem>().FirstOrDefault(i => i.CurrentState != ActivityItem.States.Stashed)) != null));
+			Assert.Equal(halloween, first.tag == "Halloween");
+			// Four reveals cover each stash's cycle: the Halloween item is among them only in Halloween mode.
+			var foodStash = food.GetComponent<FoodItemStash>();
+			Assert.Equal(halloween, Enumerable.Range(0, 4).Any(i => foodStash.RevealNextItem().tag == "Halloween"));
+
+			World.Start("AccessoryScene", theme);
+			var scene = Scene("AccessoryScene");
+			Assert.Equal(halloween, IsHalloweenBG(scene.Find("RenderingCamera").GetComponent<Camera>()));
+			AccessoryItem[] shown = null;
+			Assert.True(World.Until(() => (shown = scene.GetComponentsInChildren<AccessoryItem>().Where(i => i.CurrentState != ActivityItem.States.Stashed).ToArray()).Length == 2));
+			Assert.All(shown, i => Assert.Equal(halloween, i.tag == "Halloween"));
+			foreach (var name in new[] { "PropStash", "StickerStash" })
+			{
+				var stash = scene.Find(name).GetComponent<AccessoryItemStash>();
+				Assert.Equal(halloween, Enumerable.Range(0, 4).Any(i => stash.RevealNextItem().tag == "Halloween"));
+			}
+			Assert.Empty(World.Errors);
+		}
+	}
+}
