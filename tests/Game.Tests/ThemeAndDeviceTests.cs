@@ -93,5 +93,43 @@ namespace Game.Tests
 			}
 			Assert.Empty(World.Errors);
 		}
+
+		[Theory]
+		[InlineData("", true)]
+		[InlineData("PowerVR SGX 540", false)]
+		public void AccessoriesStampOnTheWebExceptOnSlowDevices(string glRenderer, bool stamps)
+		{
+			StartOnDevice("AccessoryScene", "halloween", glRenderer, 19);
+			var scene = Scene("AccessoryScene");
+			AccessoryItem sticker = null;
+			Assert.True(World.Until(() => (sticker = scene.GetComponentsInChildren<AccessoryItem>().FirstOrDefault(i => i.name.StartsWith("Sticker") && i.CurrentState == ActivityItem.States.Float)) != null));
+			World.Drag(World.ScreenOf(sticker.transform.position), World.ScreenOf(Web.position + Vector3.right * 300));
+			World.Frames(5);
+			Assert.Equal(stamps, sticker.CurrentState == ActivityItem.States.Stamped);
+			Assert.Equal(stamps, sticker.transform.parent == Web);
+			Assert.Empty(World.Errors);
+		}
+
+		[Theory]
+		[InlineData("PowerVR SGX 540", 19, true, true)]
+		[InlineData("", 15, true, true)]
+		[InlineData("", 16, true, false)]
+		[InlineData("", 15, false, false)]
+		public void SlowDevicesUseFewerBubblesAndStickersAndReuseLibraryParts(string glRenderer, int osVersion, bool bizController, bool slow)
+		{
+			StartOnDevice("DrawScene", "default", glRenderer, osVersion, bizController);
+			var monster = GameManager.Instance.Monster;
+			Assert.Equal(slow ? 10 : 30, GameManager.Instance.Slime.transform.Find("SlimeBubbleContainer").Cast<Transform>().Count());
+			// The buffer is refilled with the same library part on slow devices, with the next one otherwise.
+			var buffered = monster.FacePartsBufferContainer.Find("Mouth").GetComponent<MonsterFacePart>();
+			Assert.Equal(slow, buffered.TypeIndex == ((MonsterFacePart)monster.GetPart(Monster.Parts.Mouth)).TypeIndex);
+
+			EngineHost.LoadScene("AccessoryScene");
+			World.Frames(1);
+			var scene = Scene("AccessoryScene").GetComponent<AccessorySceneManager>();
+			Assert.Equal(slow ? 50 : 100, Private<int>(scene, "MaxStickers"));
+			Assert.Equal(slow ? 6 : 12, Private<int>(scene, "MaxShookOffItems"));
+			Assert.Empty(World.Errors);
+		}
 	}
 }
