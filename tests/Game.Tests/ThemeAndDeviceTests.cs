@@ -131,5 +131,71 @@ namespace Game.Tests
 			Assert.Equal(slow ? 6 : 12, Private<int>(scene, "MaxShookOffItems"));
 			Assert.Empty(World.Errors);
 		}
+
+		[Theory]
+		[InlineData("halloween", true)]
+		[InlineData("default", false)]
+		public void GoingToTheTitleSwitchesTheArtAndFadeColourAndDropsTheWeb(string theme, bool halloween)
+		{
+			World.Start("DrawScene", theme);
+			Assert.Equal(halloween, Web != null);
+			GameManager.Instance.GoToScene(GameManager.TITLE_SCENE, 0);
+			FadeTransition fade = null;
+			Assert.True(World.Until(() => (fade = UnityEngine.Object.FindObjectOfType<FadeTransition>()) != null));
+			var tint = fade.Material.color; // its alpha is the fade's
+			tint.a = 1;
+			Assert.Equal(halloween ? HalloweenBG : new Color32(220, 235, 195, 255), (Color32)tint);
+			Assert.True(World.Until(() => Application.loadedLevelName == "Title"));
+			World.Frames(2);
+			Assert.Null(Web);
+			var art = Scene("Title").Find("TitleArt");
+			Assert.Equal(halloween, ((Color32)art.GetComponentInChildren<SagoApp.Gradient>().To).Equals(HalloweenBG));
+			Assert.Equal(halloween ? "HalloweenArt" : "TitleArt", art.GetComponentInChildren<SagoMesh.MeshAnimationSource>().Animation.name);
+			Assert.Empty(World.Errors);
+		}
+
+		[Fact]
+		public void FPSTextShowsTheMeanFrameRateOfEachInterval()
+		{
+			World.Start("Title");
+			var text = Scene("Title").Find("FPS").GetComponent<GUIText>();
+			Assert.True(World.Until(() => text.text != null));
+			Assert.Equal("60.00", text.text);
+			// A fresh 0.5 s interval of frames at 4, 8 and 8 fps: their mean, not frames over time (6).
+			EngineHost.Step(0.25f);
+			EngineHost.Step(0.125f);
+			Assert.Equal("60.00", text.text);
+			EngineHost.Step(0.125f);
+			Assert.Equal((20f / 3).ToString("f2"), text.text);
+		}
+
+		[Fact]
+		public void HitTestRaysFromTheScreenPointToTheCollider()
+		{
+			World.Start("Title");
+			var box = new GameObject("Box").AddComponent<BoxCollider>();
+			box.transform.position = new Vector3(100, 50, 300);
+			box.transform.localScale = new Vector3(100, 100, 100);
+			Vector2 centre = World.ScreenOf(box.transform.position);
+			Assert.True(GameHelper.HitTest(box, Camera.main, centre + new Vector2(40, -40)));
+			Assert.False(GameHelper.HitTest(box, Camera.main, centre + new Vector2(60, 0)));
+			Assert.False(GameHelper.HitTest(null, Camera.main, centre));
+		}
+
+		enum Bits { A = 1, B = 2, C = 4 }
+		enum ByteBits : byte { A = 1 }
+
+		[Fact]
+		public void FlagsHelperSetsUnsetsAndTestsAnyBit()
+		{
+			var flags = Bits.A;
+			FlagsHelper.Set(ref flags, Bits.C);
+			Assert.Equal(Bits.A | Bits.C, flags);
+			Assert.True(FlagsHelper.IsSet(flags, Bits.B | Bits.C));
+			Assert.False(FlagsHelper.IsSet(flags, Bits.B));
+			FlagsHelper.Unset(ref flags, Bits.A);
+			Assert.Equal(Bits.C, flags);
+			Assert.Throws<InvalidCastException>(() => FlagsHelper.IsSet(ByteBits.A, ByteBits.A));
+		}
 	}
 }
