@@ -135,7 +135,8 @@ namespace Placeholders
 				brush.AddComponent<BubbleManager>();
 				PersistentContent.Sounding(brush, 2);
 				// A unit quad scaled up: BubbleManager reads the rectangle from the scale, the scene from the renderer.
-				Content.Visual(Content.Node("Bounds", brush.transform), 1, 1).transform.localScale = new Vector3(200, 200, 1);
+				// Head-sized, so a stroke on an eye does not also reach the upper teeth.
+				Content.Visual(Content.Node("Bounds", brush.transform), 1, 1).transform.localScale = new Vector3(120, 60, 1);
 			}
 		}
 
