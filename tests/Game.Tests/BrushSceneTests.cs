@@ -27,24 +27,30 @@ namespace Game.Tests
 		static ToothBrush Grab(Vector3 world)
 		{
 			var brush = FloatingBrush();
+			World.Touch(TouchPhase.Began, World.ScreenOf(brush.transform.position));
+			Glide(brush, world);
+			Assert.Equal(ActivityItem.States.Drag, brush.CurrentState);
+			return brush;
+		}
+
+		static void Glide(ToothBrush brush, Vector3 world)
+		{
 			Vector2 from = World.ScreenOf(brush.transform.position), to = World.ScreenOf(world);
-			World.Touch(TouchPhase.Began, from);
 			int steps = Mathf.CeilToInt(Vector2.Distance(from, to) / 10);
 			for (int i = 1; i <= steps; i++)
 				World.Touch(TouchPhase.Moved, from + (to - from) * ((float)i / steps));
 			for (int i = 0; i < 40; i++)
 				World.Touch(TouchPhase.Moved, to);
-			Assert.Equal(ActivityItem.States.Drag, brush.CurrentState);
-			return brush;
 		}
 
-		// Side-to-side strokes of 2*half pixels a frame around a world point.
-		static void Scrub(Vector3 world, float half, int frames, Action<int> eachFrame = null)
+		// Strokes of 2*half pixels a frame around a world point, side to side unless up and down.
+		static void Scrub(Vector3 world, float half, int frames, Action<int> eachFrame = null, bool vertical = false)
 		{
 			var at = World.ScreenOf(world);
+			var stroke = vertical ? Vector2.up * half : Vector2.right * half;
 			for (int i = 0; i < frames; i++)
 			{
-				World.Touch(TouchPhase.Moved, at + new Vector2(i % 2 == 0 ? half : -half, 0));
+				World.Touch(TouchPhase.Moved, at + stroke * (i % 2 == 0 ? 1 : -1));
 				if (eachFrame != null)
 					eachFrame(i);
 			}
@@ -55,6 +61,8 @@ namespace Game.Tests
 			World.Touch(TouchPhase.Ended, World.ScreenOf(brush.transform.position));
 			World.Frames(1);
 		}
+
+		static object F(string n) { var m = GameObject.Find("BrushScene").GetComponent<BrushSceneManager>(); return typeof(BrushSceneManager).GetField(n, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(m); }
 
 		[Fact]
 		public void BrushingTheTeethSpraysSudsShakesTheHeadAndWhitensThem()
@@ -76,6 +84,88 @@ namespace Game.Tests
 			Assert.Equal(MonsterTeeth.ColorState.Beige, Mouth.TeethUpper.TargetColorState);
 			Assert.Equal(MonsterTeeth.ColorState.Beige, Mouth.TeethLower.TargetColorState);
 			Assert.True(Mouth.TeethUpper.ActiveColor.r > MonsterTeeth.Colors[3].r);
+			Assert.Empty(World.Errors);
+		}
+
+		[Fact]
+		public void BrushingAnEyeMakesTheEyesReact()
+		{
+			World.Start("BrushScene");
+			var eye = Monster.GetAllEyes()[0];
+			var brush = Grab(eye.Bounds.center);
+			Scrub(eye.Bounds.center, 15, 10);
+			Assert.All(Monster.GetAllEyes(), e => Assert.Equal(Monster.States.BrushingMouthOpening, e.CurrentState));
+			Assert.Equal(MonsterTeeth.ColorState.DarkBeige, Mouth.TeethUpper.TargetColorState);
+			// More than 30 strokes away from the eyes send them back toward idle.
+			Glide(brush, Mouth.transform.position);
+			Scrub(Mouth.transform.position, 15, 32);
+			Assert.All(Monster.GetAllEyes(), e => Assert.Equal(Monster.States.BrushingToIdle, e.CurrentState));
+			Assert.Empty(World.Errors);
+		}
+
+		[Fact]
+		public void TheMonsterLeansAwayFromTheBrush()
+		{
+			World.Start("BrushScene");
+			var brush = FloatingBrush();
+			World.Frames(30);
+			Assert.Equal(brush.transform, Monster.Animator.LookTarget);
+			var offset = Monster.Head.transform.position - Monster.Head.MapPosition;
+			mOut.WriteLine("offset " + offset + " z " + Monster.Head.transform.localEulerAngles.z);
+			Assert.True(offset.x < -8 && offset.y > 5);
+			Grab(new Vector3(-420, 250, 0));
+			offset = Monster.Head.transform.position - Monster.Head.MapPosition;
+			var tilt = Monster.Head.transform.localEulerAngles.z;
+			mOut.WriteLine("offset " + offset + " z " + tilt);
+			Assert.True(offset.x > 15 && offset.y < -8);
+			Assert.InRange(tilt > 180 ? tilt - 360 : tilt, -7f, -3f);
+		}
+
+		[Fact]
+		public void CleanTeethThenLettingGoSinksTheBrushSparklesAndLoadsTheAccessoryScene()
+		{
+			World.Start("BrushScene");
+			var brush = Grab(Mouth.transform.position);
+			Scrub(Mouth.transform.position, 25, 150);
+			Assert.Equal(MonsterTeeth.ColorState.White, Mouth.TeethUpper.TargetColorState);
+			Assert.Equal(MonsterTeeth.ColorState.White, Mouth.TeethLower.TargetColorState);
+			Release(brush);
+			Assert.True(brush.ShouldSink);
+			Assert.Equal(ToothBrush.ToothPasteState.ToothPasteStateFinished, brush.CurrentPasteState);
+			Assert.Equal(ToothBrush.BrushOrientation.DefaultNoToothpaste, brush.CurrentOrientation);
+			Assert.Equal(Monster.States.BrushingReveal, Monster.Animator.CurrentState);
+			Assert.NotNull(Mouth.transform.Find("Sparkle(Clone)"));
+			Assert.True(World.Until(() => Application.loadedLevelName == "AccessoryScene"));
+			Assert.Empty(World.Errors);
+		}
+
+		[Fact]
+		public void LettingGoBeforeTheTeethAreCleanLeavesTheMonsterWaiting()
+		{
+			World.Start("BrushScene");
+			var brush = Grab(Mouth.transform.position);
+			Scrub(Mouth.transform.position, 25, 30);
+			Release(brush);
+			Assert.False(brush.ShouldSink);
+			Assert.Equal(ToothBrush.BrushOrientation.DefaultHalfPaste, brush.CurrentOrientation);
+			Assert.Equal(Monster.States.BrushingToIdle, Monster.Animator.CurrentState);
+			Assert.True(World.Until(() => Monster.Animator.CurrentState == Monster.States.BrushingIdle));
+			Assert.True(World.Until(() => brush.CurrentState == ActivityItem.States.Float));
+			World.Seconds(2);
+			Assert.Equal("BrushScene", Application.loadedLevelName);
+			Assert.Equal(Monster.States.BrushingIdle, Monster.Animator.CurrentState);
+		}
+
+		[Fact]
+		public void ABrushThrownOffTheSideSinksAndTheNextOneComes()
+		{
+			World.Start("BrushScene");
+			var brush = FloatingBrush();
+			World.Drag(World.ScreenOf(brush.transform.position), new Vector2(1000, 700), 6);
+			Assert.True(World.Until(() => brush.CurrentState == ActivityItem.States.Stashed));
+			var next = FloatingBrush();
+			Assert.NotSame(brush, next);
+			Assert.Equal(next.transform, Monster.Animator.LookTarget);
 			Assert.Empty(World.Errors);
 		}
 	}
