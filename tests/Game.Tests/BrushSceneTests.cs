@@ -3,15 +3,11 @@ using System.Linq;
 using BelreVo;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Game.Tests
 {
 	public class BrushSceneTests
 	{
-		readonly ITestOutputHelper mOut;
-		public BrushSceneTests(ITestOutputHelper o) { mOut = o; }
-
 		static Monster Monster { get { return GameManager.Instance.Monster; } }
 		static MonsterMouth Mouth { get { return (MonsterMouth)Monster.GetPart(Monster.Parts.Mouth); } }
 		static ToothBrush[] Brushes { get { return GameObject.Find("BrushScene").transform.Find("BrushStash").GetComponentsInChildren<ToothBrush>(); } }
@@ -62,8 +58,6 @@ namespace Game.Tests
 			World.Frames(1);
 		}
 
-		static object F(string n) { var m = GameObject.Find("BrushScene").GetComponent<BrushSceneManager>(); return typeof(BrushSceneManager).GetField(n, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(m); }
-
 		[Fact]
 		public void BrushingTheTeethSpraysSudsShakesTheHeadAndWhitensThem()
 		{
@@ -111,12 +105,10 @@ namespace Game.Tests
 			World.Frames(30);
 			Assert.Equal(brush.transform, Monster.Animator.LookTarget);
 			var offset = Monster.Head.transform.position - Monster.Head.MapPosition;
-			mOut.WriteLine("offset " + offset + " z " + Monster.Head.transform.localEulerAngles.z);
 			Assert.True(offset.x < -8 && offset.y > 5);
 			Grab(new Vector3(-420, 250, 0));
 			offset = Monster.Head.transform.position - Monster.Head.MapPosition;
 			var tilt = Monster.Head.transform.localEulerAngles.z;
-			mOut.WriteLine("offset " + offset + " z " + tilt);
 			Assert.True(offset.x > 15 && offset.y < -8);
 			Assert.InRange(tilt > 180 ? tilt - 360 : tilt, -7f, -3f);
 		}
@@ -167,6 +159,56 @@ namespace Game.Tests
 			Assert.NotSame(brush, next);
 			Assert.Equal(next.transform, Monster.Animator.LookTarget);
 			Assert.Empty(World.Errors);
+		}
+
+		[Theory]
+		[InlineData("upper", ToothBrush.BrushOrientation.ThreeQuarterUp, true, false)]
+		[InlineData("lower", ToothBrush.BrushOrientation.ThreeQuarterDown, false, true)]
+		[InlineData("beside", ToothBrush.BrushOrientation.ThreeQuarterUp, true, false)]
+		[InlineData("wide", ToothBrush.BrushOrientation.BackFacing, false, false)]
+		public void AStrokeBrushesTheRowItIsOver(string where, ToothBrush.BrushOrientation orientation, bool upper, bool lower)
+		{
+			World.Start("BrushScene");
+			var brush = Grab(Mouth.transform.position);
+			var row = (where == "lower" ? Mouth.TeethLower : Mouth.TeethUpper).Bounds;
+			var reach = brush.transform.Find("Bounds").GetComponent<Renderer>().bounds.extents.x;
+			// Beside the row, the brush's edge is past the row's end by a sixth of its half width (within the third the
+			// rows are grown by) or by a half (beyond it).
+			var at = row.center + (where == "beside" ? 1 / 6f : where == "wide" ? 1 / 2f : -1) * row.extents.x * Vector3.right;
+			if (where == "beside" || where == "wide")
+				at.x += row.extents.x + reach;
+			Glide(brush, at);
+			Scrub(at, 15, 50, null, true);
+			Assert.Equal(orientation, brush.CurrentOrientation);
+			Assert.Equal(upper ? MonsterTeeth.ColorState.Beige : MonsterTeeth.ColorState.DarkBeige, Mouth.TeethUpper.TargetColorState);
+			Assert.Equal(lower ? MonsterTeeth.ColorState.Beige : MonsterTeeth.ColorState.DarkBeige, Mouth.TeethLower.TargetColorState);
+		}
+
+		// A row steps a shade lighter each third of two seconds of strokes of at least 20 pixels a frame; slower strokes
+		// earn nothing but keep what was earned, and one clean row is not enough.
+		[Fact]
+		public void CleaningTimeAddsUpPerRowFromStrokesOfTwentyPixels()
+		{
+			World.Start("BrushScene");
+			var brush = Grab(Mouth.transform.position);
+			var at = Mouth.TeethUpper.Bounds.center;
+			Glide(brush, at);
+			var shades = new MonsterTeeth.ColorState[130];
+			Scrub(at, 10.5f, 37, i => shades[i] = Mouth.TeethUpper.TargetColorState);
+			Scrub(at, 9.5f, 60);
+			Assert.Equal(MonsterTeeth.ColorState.DarkBeige, Mouth.TeethUpper.TargetColorState);
+			Scrub(at, 10.5f, 90, i => shades[37 + i] = Mouth.TeethUpper.TargetColorState);
+			// Steps after 40, 80 and 120 counted frames (the first stroke is too short, and counting lags a frame or two).
+			Assert.Equal(MonsterTeeth.ColorState.DarkBeige, shades[39]);
+			Assert.Equal(MonsterTeeth.ColorState.Beige, shades[46]);
+			Assert.Equal(MonsterTeeth.ColorState.Beige, shades[79]);
+			Assert.Equal(MonsterTeeth.ColorState.LightBeige, shades[86]);
+			Assert.Equal(MonsterTeeth.ColorState.LightBeige, shades[119]);
+			Assert.Equal(MonsterTeeth.ColorState.White, shades[126]);
+			Assert.Equal(MonsterTeeth.ColorState.DarkBeige, Mouth.TeethLower.TargetColorState);
+			Release(brush);
+			Assert.False(brush.ShouldSink);
+			Assert.Equal(Monster.States.BrushingToIdle, Monster.Animator.CurrentState);
 		}
 	}
 }
