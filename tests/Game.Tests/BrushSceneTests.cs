@@ -78,6 +78,9 @@ namespace Game.Tests
 			Assert.Equal(MonsterTeeth.ColorState.Beige, Mouth.TeethUpper.TargetColorState);
 			Assert.Equal(MonsterTeeth.ColorState.Beige, Mouth.TeethLower.TargetColorState);
 			Assert.True(Mouth.TeethUpper.ActiveColor.r > MonsterTeeth.Colors[3].r);
+			// The suds shrink away once the strokes stop.
+			Release(brush);
+			Assert.True(World.Until(() => bubbles.Cast<Transform>().All(b => !b.gameObject.activeSelf), 140));
 			Assert.Empty(World.Errors);
 		}
 
