@@ -67,7 +67,6 @@ static class Program
 	{
 		EngineHost.SetTouches(new Touch { fingerId = 0, phase = phase, position = new Vector2(x, y) });
 		Frames(1);
-		EngineHost.SetTouches();
 	}
 
 	static void Frames(int count)

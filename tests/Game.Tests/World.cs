@@ -57,7 +57,6 @@ namespace Game.Tests
 		{
 			EngineHost.SetTouches(new UnityEngine.Touch { fingerId = 0, phase = phase, position = position });
 			Frames(1);
-			EngineHost.SetTouches();
 		}
 
 		public static void Tap(Vector2 position)
