@@ -8,8 +8,9 @@ namespace Placeholders
 {
 	public static class PersistentContent
 	{
-		// Slime surfaces (y, z): Back above Middle above Front; the monster anchor is (0,-120,300).
-		public static readonly Vector3 BackSurface = new Vector3(0, -60, 420);
+		// Slime surfaces (y, z): Back above Middle above Front; the monster anchor is (0,-120,300). Back sits above
+		// the hidden (bobbing) head's lower edge, so the head can be grabbed below it and pulled down.
+		public static readonly Vector3 BackSurface = new Vector3(0, -20, 420);
 		public static readonly Vector3 MiddleSurface = new Vector3(0, -140, 290);
 		public static readonly Vector3 FrontSurface = new Vector3(0, -220, 200);
 		const float SLIME_DEPTH = 300;

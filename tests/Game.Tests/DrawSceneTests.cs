@@ -1,0 +1,199 @@
+using System.Linq;
+using BelreVo;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace Game.Tests
+{
+	public class DrawSceneTests
+	{
+		readonly ITestOutputHelper o;
+		public DrawSceneTests(ITestOutputHelper o) { this.o = o; }
+
+		static readonly Vector2 Slime = new Vector2(200, 150);
+		static readonly Vector2 HiddenHead = new Vector2(512, 349); // the bobbing head's part below the back slime
+		static readonly Color Paint = new Color(1, 0, 0, 1);
+
+		static Monster M { get { return GameManager.Instance.Monster; } }
+		static Transform Scene { get { return GameObject.Find("DrawScene").transform; } }
+		static MonsterPicker Picker { get { return Scene.GetComponent<MonsterPicker>(); } }
+		static Transform Surface { get { return Scene.Find("DrawingManager/DrawSurface"); } }
+		static Transform DoneButton { get { return Scene.Find("DoneButton"); } }
+
+		// Loads the scene and waits for the camera to drop in (J7).
+		static void Arrive()
+		{
+			World.Start("DrawScene");
+			Assert.True(World.Until(() => Camera.main.transform.position.y == 0));
+		}
+
+		// Reveals the monster with three slime taps and waits until painting is on.
+		static void Reveal()
+		{
+			Arrive();
+			for (int i = 0; i < 3; i++)
+			{
+				World.Tap(Slime);
+				World.Frames(30);
+			}
+			Assert.True(World.Until(() => Surface.gameObject.activeSelf));
+		}
+
+		static void Hold(Vector2 position, int frames)
+		{
+			for (int i = 0; i < frames; i++)
+				World.Touch(TouchPhase.Stationary, position);
+		}
+
+		[Fact]
+		public void ThreeSlimeTapsRevealTheMonster()
+		{
+			Arrive();
+			var palette = Scene.Find("DrawingManager/ColorPalette");
+			float hidden = palette.position.y;
+			for (int i = 1; i <= 3; i++)
+			{
+				Assert.Null(M.Transform.Find("IntroSlime"));
+				World.Tap(Slime);
+				Assert.Equal(i, Picker.TapCount);
+				World.Frames(30);
+			}
+			Assert.NotNull(M.Transform.Find("IntroSlime"));
+			Assert.Equal(Monster.States.Intro, M.Animator.CurrentState);
+			Assert.Equal(hidden, palette.position.y);
+			World.Seconds(1.5f);
+			Assert.True(palette.position.y > hidden);
+			Assert.Empty(World.Errors);
+		}
+
+		[Fact]
+		public void PullingTheMonsterDownSwapsIt()
+		{
+			Arrive();
+			var first = M;
+			World.Drag(HiddenHead, HiddenHead + new Vector2(0, -200));
+			Assert.True(World.Until(() => M != first, 600));
+			Assert.False(first);
+			Assert.Equal(0, Picker.TapCount);
+			Assert.Equal(MonsterHead.IdleMotionStates.BobbingInSlime, M.Head.IdleMotionState);
+			Assert.Empty(World.Errors);
+		}
+
+		[Fact]
+		public void PaletteTapSetsTheColourOfTheNextStroke()
+		{
+			Reveal();
+			var ring = Scene.Find("DrawingManager/ColorPalette/ActiveRing");
+			var button = Scene.Find("DrawingManager/ColorPalette/Button2");
+			World.Frames(60);
+			World.Tap(World.ScreenOf(button.GetComponent<Renderer>()));
+			Assert.Equal((Color32)DrawingManager.Colors[2], DrawingManager.Instance.ActiveColor);
+			Assert.Equal(button.position.x, ring.position.x);
+			int drawn = Graphics.DrawMeshNowCount;
+			World.Drag(new Vector2(100, 600), new Vector2(300, 500));
+			Assert.True(Graphics.DrawMeshNowCount > drawn);
+			// The stroke's vertices (the unused rest of the pool is transparent black) carry the colour.
+			var stroke = Graphics.LastDrawnMesh.colors.Select(c => (Color32)c).Where(c => c.r + c.g + c.b > 0).ToList();
+			Assert.NotEmpty(stroke);
+			Color32 expected = DrawingManager.Colors[2];
+			Assert.All(stroke, c => Assert.Equal((expected.r, expected.g, expected.b), (c.r, c.g, c.b)));
+			Assert.Empty(World.Errors);
+		}
+
+		[Fact]
+		public void ShakingClearsThePaintToTheBaseColour()
+		{
+			Reveal();
+			var rt = Surface.GetComponent<DrawSurface>().DrawRenderTexture;
+			// Paint it by hand: the stand-in's DrawMeshNow draws nothing.
+			RenderTexture.active = rt;
+			GL.Clear(true, true, Paint);
+			RenderTexture.active = null;
+			World.Frames(5);
+			Assert.Equal(Paint, Pixel(rt));
+			World.Shake();
+			Assert.Equal((Color32)M.BaseColor, (Color32)Pixel(rt));
+		}
+
+		static Color Pixel(RenderTexture rt)
+		{
+			var t = new Texture2D(1, 1, TextureFormat.ARGB32, false);
+			RenderTexture.active = rt;
+			t.ReadPixels(new Rect(10, 10, 1, 1), 0, 0);
+			RenderTexture.active = null;
+			return t.GetPixel(0, 0);
+		}
+
+		[Fact]
+		public void PulledEyeSnapsAndRegrowsOrSpringsBack()
+		{
+			Reveal();
+			var eye = (MonsterFacePart)M.GetPart(Monster.Parts.Eye1);
+			var at = World.ScreenOf(eye);
+			// Let go early: it springs back to its place.
+			World.Drag(at, at + new Vector2(-60, 0), 10);
+			Assert.True(World.Until(() => eye.DragState == MonsterFacePart.DragStates.SpringingBack, 2));
+			Assert.True(World.Until(() => eye.DragState == MonsterFacePart.DragStates.None, 300));
+			Assert.Same(eye, M.GetPart(Monster.Parts.Eye1));
+			Assert.True(eye.IsAttached);
+			// Pull it far: it snaps off, a new eye of the next kind grows back, and the old one sinks.
+			var far = at + new Vector2(-350, 0);
+			World.Drag(at, far, 20, false);
+			Hold(far, 60);
+			Assert.Equal(MonsterFacePart.DragStates.Snapped, eye.DragState);
+			Assert.True(eye.IsDetached);
+			var regrown = (MonsterFacePart)M.GetPart(Monster.Parts.Eye1);
+			Assert.NotSame(eye, regrown);
+			Assert.Equal(Monster.States.Regenerate, regrown.CurrentState);
+			Assert.True(regrown.IsAttached);
+			World.Touch(TouchPhase.Ended, far);
+			Assert.True(World.Until(() => !eye, 600));
+			Assert.Empty(World.Errors);
+		}
+
+		[Fact]
+		public void DoneCapturesThePaintRevealsTheFaceAndGoesToEat()
+		{
+			Reveal();
+			Assert.True(World.Until(() => DoneButton.gameObject.activeSelf));
+			Assert.Equal(0, M.AssetLoader.QueueLength);
+			World.Frames(60);
+			World.Tap(World.ScreenOf(DoneButton.GetComponent<Renderer>()));
+			foreach (var id in new[] { Monster.Parts.Head, Monster.Parts.Neck })
+			{
+				var part = (MonsterBodyPart)M.GetPart(id);
+				Assert.NotNull(part.Texture);
+				Assert.Equal(MonsterBodyPart.DisplayMode.Texture, part.Mode);
+				Assert.Same(part.Texture, part.Quad.GetComponent<Renderer>().material.mainTexture);
+			}
+			Assert.False(Surface.gameObject.activeSelf);
+			Assert.True(M.FaceRevealer.enabled);
+			Assert.True(World.Until(() => M.Animator.CurrentState == Monster.States.PaintReveal, 600));
+			Assert.False(M.FaceRevealer.enabled);
+			Assert.True(World.Until(() => Application.loadedLevelName == "EatScene", 600));
+			Assert.Empty(World.Errors);
+		}
+
+		[Fact]
+		public void SlimeTouchGrowsABubbleThatPops()
+		{
+			Arrive();
+			World.Touch(TouchPhase.Began, Slime);
+			Hold(Slime, 5);
+			var bubble = Bubbles().Single(b => b.CurrentState == SlimeBubble.States.Grow);
+			float size = bubble.transform.localScale.x;
+			Hold(Slime, 5);
+			Assert.True(bubble.transform.localScale.x > size);
+			World.Touch(TouchPhase.Ended, Slime);
+			Assert.Equal(SlimeBubble.States.None, bubble.CurrentState);
+			Assert.True(World.Until(() => !Bubbles().Any(b => b.gameObject.activeSelf), 600));
+			Assert.Empty(World.Errors);
+		}
+
+		static SlimeBubble[] Bubbles()
+		{
+			return GameManager.Instance.Slime.transform.Find("SlimeBubbleContainer").Cast<Transform>().Select(t => t.GetComponent<SlimeBubble>()).ToArray();
+		}
+	}
+}
