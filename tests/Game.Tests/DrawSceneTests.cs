@@ -2,15 +2,11 @@ using System.Linq;
 using BelreVo;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Game.Tests
 {
 	public class DrawSceneTests
 	{
-		readonly ITestOutputHelper o;
-		public DrawSceneTests(ITestOutputHelper o) { this.o = o; }
-
 		static readonly Vector2 Slime = new Vector2(200, 150);
 		static readonly Vector2 HiddenHead = new Vector2(512, 349); // the bobbing head's part below the back slime
 		static readonly Color Paint = new Color(1, 0, 0, 1);
@@ -38,6 +34,7 @@ namespace Game.Tests
 				World.Frames(30);
 			}
 			Assert.True(World.Until(() => Surface.gameObject.activeSelf));
+			World.Seconds(2); // the palette shows 1.5 s after the reveal and settles
 		}
 
 		static void Hold(Vector2 position, int frames)
@@ -55,14 +52,18 @@ namespace Game.Tests
 			for (int i = 1; i <= 3; i++)
 			{
 				Assert.Null(M.Transform.Find("IntroSlime"));
+				World.Frames(30);
 				World.Tap(Slime);
 				Assert.Equal(i, Picker.TapCount);
-				World.Frames(30);
 			}
 			Assert.NotNull(M.Transform.Find("IntroSlime"));
 			Assert.Equal(Monster.States.Intro, M.Animator.CurrentState);
+			// The Done button waits for the paint and eat assets.
+			Assert.True(M.AssetLoader.QueueLength > 0);
+			Assert.False(DoneButton.gameObject.activeSelf);
+			World.Frames(80);
 			Assert.Equal(hidden, palette.position.y);
-			World.Seconds(1.5f);
+			World.Frames(15); // past 1.5 s
 			Assert.True(palette.position.y > hidden);
 			Assert.Empty(World.Errors);
 		}
@@ -86,7 +87,6 @@ namespace Game.Tests
 			Reveal();
 			var ring = Scene.Find("DrawingManager/ColorPalette/ActiveRing");
 			var button = Scene.Find("DrawingManager/ColorPalette/Button2");
-			World.Frames(60);
 			World.Tap(World.ScreenOf(button.GetComponent<Renderer>()));
 			Assert.Equal((Color32)DrawingManager.Colors[2], DrawingManager.Instance.ActiveColor);
 			Assert.Equal(button.position.x, ring.position.x);
@@ -110,7 +110,7 @@ namespace Game.Tests
 			RenderTexture.active = rt;
 			GL.Clear(true, true, Paint);
 			RenderTexture.active = null;
-			World.Frames(5);
+			World.Shake(2); // below the allowance
 			Assert.Equal(Paint, Pixel(rt));
 			World.Shake();
 			Assert.Equal((Color32)M.BaseColor, (Color32)Pixel(rt));
@@ -125,30 +125,34 @@ namespace Game.Tests
 			return t.GetPixel(0, 0);
 		}
 
-		[Fact]
-		public void PulledEyeSnapsAndRegrowsOrSpringsBack()
+		// Eyes, horns and mouths regrow through different attach paths.
+		[Theory]
+		[InlineData(Monster.Parts.Eye1)]
+		[InlineData(Monster.Parts.Horn1)]
+		[InlineData(Monster.Parts.Mouth)]
+		public void PulledFacePartSnapsAndRegrowsOrSpringsBack(Monster.Parts id)
 		{
 			Reveal();
-			var eye = (MonsterFacePart)M.GetPart(Monster.Parts.Eye1);
-			var at = World.ScreenOf(eye);
+			var part = (MonsterFacePart)M.GetPart(id);
+			var at = World.ScreenOf(part);
 			// Let go early: it springs back to its place.
 			World.Drag(at, at + new Vector2(-60, 0), 10);
-			Assert.True(World.Until(() => eye.DragState == MonsterFacePart.DragStates.SpringingBack, 2));
-			Assert.True(World.Until(() => eye.DragState == MonsterFacePart.DragStates.None, 300));
-			Assert.Same(eye, M.GetPart(Monster.Parts.Eye1));
-			Assert.True(eye.IsAttached);
-			// Pull it far: it snaps off, a new eye of the next kind grows back, and the old one sinks.
+			Assert.True(World.Until(() => part.DragState == MonsterFacePart.DragStates.SpringingBack, 2));
+			Assert.True(World.Until(() => part.DragState == MonsterFacePart.DragStates.None, 300));
+			Assert.Same(part, M.GetPart(id));
+			Assert.True(part.IsAttached);
+			// Pull it far: it snaps off, a new part of the next kind grows back, and the old one sinks.
 			var far = at + new Vector2(-350, 0);
 			World.Drag(at, far, 20, false);
 			Hold(far, 60);
-			Assert.Equal(MonsterFacePart.DragStates.Snapped, eye.DragState);
-			Assert.True(eye.IsDetached);
-			var regrown = (MonsterFacePart)M.GetPart(Monster.Parts.Eye1);
-			Assert.NotSame(eye, regrown);
+			Assert.Equal(MonsterFacePart.DragStates.Snapped, part.DragState);
+			Assert.True(part.IsDetached);
+			var regrown = (MonsterFacePart)M.GetPart(id);
+			Assert.NotSame(part, regrown);
 			Assert.Equal(Monster.States.Regenerate, regrown.CurrentState);
 			Assert.True(regrown.IsAttached);
 			World.Touch(TouchPhase.Ended, far);
-			Assert.True(World.Until(() => !eye, 600));
+			Assert.True(World.Until(() => !part, 600));
 			Assert.Empty(World.Errors);
 		}
 
@@ -188,6 +192,82 @@ namespace Game.Tests
 			World.Touch(TouchPhase.Ended, Slime);
 			Assert.Equal(SlimeBubble.States.None, bubble.CurrentState);
 			Assert.True(World.Until(() => !Bubbles().Any(b => b.gameObject.activeSelf), 600));
+			Assert.Empty(World.Errors);
+		}
+
+		[Fact]
+		public void PickerCountsSlimeTapsAndLiftingRevealsTheMonster()
+		{
+			Arrive();
+			var first = M;
+			World.Tap(new Vector2(200, 600)); // above the slime
+			Assert.Equal(0, Picker.TapCount);
+			// A short pull down springs back: counted, not swapped, not revealed.
+			World.Drag(HiddenHead, HiddenHead + new Vector2(0, -40));
+			Assert.Equal(1, Picker.TapCount);
+			World.Frames(60); // the Move sound's hiccup routes taps elsewhere
+			Assert.Same(first, M);
+			Assert.Equal(GameManager.Instance.MonsterAnchorPosition, M.Transform.position);
+			Assert.Null(M.Transform.Find("IntroSlime"));
+			// Lifting it more than 25 above the anchor reveals it on release.
+			World.Drag(HiddenHead, HiddenHead + new Vector2(0, 100));
+			Assert.True(World.Until(() => M.Transform.Find("IntroSlime") != null, 2));
+			Assert.Equal(3, Picker.TapCount);
+			Assert.Equal(Monster.States.Intro, M.Animator.CurrentState);
+			Assert.Empty(World.Errors);
+		}
+
+		[Fact]
+		public void PaletteChangesColourOnlyOnAButton()
+		{
+			Reveal();
+			var ring = Scene.Find("DrawingManager/ColorPalette/ActiveRing");
+			var buttons = Enumerable.Range(0, 5).Select(i => World.ScreenOf(Scene.Find("DrawingManager/ColorPalette/Button" + i).GetComponent<Renderer>())).ToArray();
+			float ringX = ring.position.x;
+			World.Tap((buttons[0] + buttons[1]) / 2); // between two buttons
+			World.Tap(buttons[1] + new Vector2(0, 60)); // above the palette
+			Assert.Equal((Color32)DrawingManager.Colors[0], DrawingManager.Instance.ActiveColor);
+			Assert.Equal(ringX, ring.position.x);
+			World.Tap(buttons[4]);
+			Assert.Equal((Color32)DrawingManager.Colors[4], DrawingManager.Instance.ActiveColor);
+			Assert.NotEqual(ringX, ring.position.x);
+		}
+
+		[Fact]
+		public void FacePartSnapsOnlyPastTheLigamentLength()
+		{
+			Reveal();
+			var eye = (MonsterFacePart)M.GetPart(Monster.Parts.Eye1);
+			var at = World.ScreenOf(eye);
+			World.Drag(at, at + new Vector2(-110, 0), 20, false);
+			Hold(at + new Vector2(-110, 0), 120);
+			Assert.Equal(MonsterFacePart.DragStates.Dragging, eye.DragState);
+			Assert.True(eye.IsAttached);
+			World.Drag(at + new Vector2(-110, 0), at + new Vector2(-200, 0), 10, false);
+			Hold(at + new Vector2(-200, 0), 60);
+			Assert.Equal(MonsterFacePart.DragStates.Snapped, eye.DragState);
+		}
+
+		[Fact]
+		public void PaintRevealWaitsUntilEveryPartIsRevealedAndSettled()
+		{
+			Reveal();
+			Assert.True(World.Until(() => DoneButton.gameObject.activeSelf));
+			World.Frames(60);
+			var parts = M.GetAllFaceParts();
+			var eye = M.GetPart(Monster.Parts.Eye1);
+			World.Tap(World.ScreenOf(DoneButton.GetComponent<Renderer>()));
+			int frames = 0;
+			while (M.Animator.CurrentState != Monster.States.PaintReveal)
+			{
+				Assert.True(M.FaceRevealer.enabled);
+				Assert.True(++frames < 1200);
+				World.Frames(1);
+			}
+			// Parts come one every 15 frames; Eye1 is knocked loose and regrown.
+			Assert.True(frames >= 15 * (parts.Length - 1));
+			Assert.NotSame(eye, M.GetPart(Monster.Parts.Eye1));
+			Assert.All(M.GetAllFaceParts(), p => Assert.False(p.IsRegenerating || p.DragState == MonsterFacePart.DragStates.SpringingBack));
 			Assert.Empty(World.Errors);
 		}
 
