@@ -191,7 +191,7 @@ namespace Game.Tests
 			Assert.True(bubble.transform.localScale.x > size);
 			World.Touch(TouchPhase.Ended, Slime);
 			Assert.Equal(SlimeBubble.States.None, bubble.CurrentState);
-			Assert.True(World.Until(() => !Bubbles().Any(b => b.gameObject.activeSelf), 600));
+			Assert.True(World.Until(() => ActiveBubbles() == 0, 600));
 			Assert.Empty(World.Errors);
 		}
 
@@ -224,8 +224,12 @@ namespace Game.Tests
 			var ring = Scene.Find("DrawingManager/ColorPalette/ActiveRing");
 			var buttons = Enumerable.Range(0, 5).Select(i => World.ScreenOf(Scene.Find("DrawingManager/ColorPalette/Button" + i).GetComponent<Renderer>())).ToArray();
 			float ringX = ring.position.x;
-			World.Tap((buttons[0] + buttons[1]) / 2); // between two buttons
-			World.Tap(buttons[1] + new Vector2(0, 60)); // above the palette
+			// Between two buttons the palette takes the touch and changes nothing; above it, the slime gets it.
+			int bubbles = ActiveBubbles();
+			World.Tap((buttons[0] + buttons[1]) / 2);
+			Assert.Equal(bubbles, ActiveBubbles());
+			World.Tap(buttons[1] + new Vector2(0, 60));
+			Assert.True(ActiveBubbles() > bubbles);
 			Assert.Equal((Color32)DrawingManager.Colors[0], DrawingManager.Instance.ActiveColor);
 			Assert.Equal(ringX, ring.position.x);
 			World.Tap(buttons[4]);
@@ -269,6 +273,11 @@ namespace Game.Tests
 			Assert.NotSame(eye, M.GetPart(Monster.Parts.Eye1));
 			Assert.All(M.GetAllFaceParts(), p => Assert.False(p.IsRegenerating || p.DragState == MonsterFacePart.DragStates.SpringingBack));
 			Assert.Empty(World.Errors);
+		}
+
+		static int ActiveBubbles()
+		{
+			return Bubbles().Count(b => b.gameObject.activeSelf);
 		}
 
 		static SlimeBubble[] Bubbles()
