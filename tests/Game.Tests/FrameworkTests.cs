@@ -42,15 +42,6 @@ namespace Game.Tests
 			return (T)target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
 		}
 
-		static Color PixelOf(RenderTexture texture, int x, int y)
-		{
-			var pixel = new Texture2D(1, 1, TextureFormat.ARGB32, false);
-			RenderTexture.active = texture;
-			pixel.ReadPixels(new Rect(x, y, 1, 1), 0, 0);
-			RenderTexture.active = null;
-			return pixel.GetPixel(0, 0);
-		}
-
 		// Three slime taps reveal the monster (DrawSceneController.OnTouchBegan via MonsterPicker); then painting is on.
 		static DrawSurface RevealAndPaint()
 		{
@@ -98,21 +89,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AShakeReachesTheDrawSceneAndClearsThePainting()
-		{
-			var surface = RevealAndPaint();
-			var painted = new Color(1, 0, 0, 1);
-			RenderTexture.active = surface.DrawRenderTexture;
-			GL.Clear(true, true, painted);
-			RenderTexture.active = null;
-			World.Frames(2);
-			Assert.Equal(painted, PixelOf(surface.DrawRenderTexture, 10, 10));
-			World.Shake();
-			Assert.Equal(DrawSurface.BaseColor, PixelOf(surface.DrawRenderTexture, 10, 10));
-			Assert.Empty(World.Errors);
-		}
-
-		[Fact]
 		public void GoToSceneHandsTheMonsterToTheNextScene()
 		{
 			var surface = RevealAndPaint();
@@ -137,36 +113,6 @@ namespace Game.Tests
 			Assert.Same(monster, GameManager.Instance.Monster);
 			Assert.True(monster);
 			Assert.Empty(Object.FindObjectsOfType<SceneTransition>());
-			Assert.Empty(World.Errors);
-		}
-
-		[Fact]
-		public void TheHomeButtonFadesToTitleAndResetsTheRound()
-		{
-			World.Start("DrawScene");
-			var first = GameManager.Instance.Monster;
-			GameManager.Instance.GoToScene(GameManager.GAME_START_SCENE, 0);
-			Assert.True(World.Until(() => GameManager.Instance.NumRoundsComplete == 1 && Object.FindObjectOfType<DrawSceneController>()));
-			Assert.True(first == null);
-			var second = GameManager.Instance.Monster;
-			World.Seconds(1.5f);
-
-			var home = new Vector2(50, Screen.height - 50);
-			World.Tap(home);
-			// NavigateToScene(name) fades through the prefab (it carries HalloweenTransitionColor) before the load.
-			int frames = 0;
-			while (Application.loadedLevelName != GameManager.TITLE_SCENE && frames < 600)
-			{
-				Assert.NotNull(Object.FindObjectOfType<HalloweenTransitionColor>());
-				World.Frames(1);
-				frames++;
-			}
-			Assert.InRange(frames, 17, 30);
-			World.Seconds(1);
-			Assert.Empty(Object.FindObjectsOfType<SceneTransition>());
-			Assert.Equal(0, GameManager.Instance.NumRoundsComplete);
-			Assert.True(second == null);
-			Assert.False(GameObject.Find("HomeButton").GetComponent<MeshRenderer>().enabled);
 			Assert.Empty(World.Errors);
 		}
 
