@@ -55,6 +55,7 @@ static class Program
 					Dump();
 					break;
 				case "quit":
+					EngineHost.ApplicationQuit();
 					return;
 				default:
 					Console.WriteLine("unknown command: " + words[0]);

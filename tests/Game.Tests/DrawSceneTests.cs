@@ -116,6 +116,25 @@ namespace Game.Tests
 			Assert.Equal((Color32)M.BaseColor, (Color32)Pixel(rt));
 		}
 
+		[Fact]
+		public void PaintSurvivesAnAppPause()
+		{
+			Reveal();
+			var rt = Surface.GetComponent<DrawSurface>().DrawRenderTexture;
+			RenderTexture.active = rt;
+			GL.Clear(true, true, Paint);
+			RenderTexture.active = null;
+			EngineHost.ApplicationPause(true);
+			// The render texture's contents are lost while paused.
+			RenderTexture.active = rt;
+			GL.Clear(true, true, Color.clear);
+			RenderTexture.active = null;
+			EngineHost.ApplicationPause(false);
+			Assert.Equal(Color.clear, Pixel(rt));
+			World.Frames(1);
+			Assert.Equal(Paint, Pixel(rt));
+		}
+
 		static Color Pixel(RenderTexture rt)
 		{
 			var t = new Texture2D(1, 1, TextureFormat.ARGB32, false);
