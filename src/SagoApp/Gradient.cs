@@ -26,12 +26,6 @@ namespace SagoApp
 			set { m_To = value; Apply(); }
 		}
 
-		public GradientOrientation Orientation
-		{
-			get { return m_Orientation; }
-			set { m_Orientation = value; Apply(); }
-		}
-
 		void Awake()
 		{
 			Apply();
