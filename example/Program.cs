@@ -78,7 +78,7 @@ static class Program
 			if (Application.loadedLevelName != s_Scene)
 			{
 				s_Scene = Application.loadedLevelName;
-				Console.WriteLine("scene: " + s_Scene + " [" + string.Join(", ", Roots().Select(r => r.name)) + "]");
+				Console.WriteLine("scene: " + s_Scene + " [" + string.Join(", ", Roots().Select(r => r.name + Children(r))) + "]");
 			}
 		}
 	}
@@ -86,6 +86,12 @@ static class Program
 	static Transform[] Roots()
 	{
 		return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.root).Distinct().ToArray();
+	}
+
+	static string Children(Transform t)
+	{
+		var names = t.Cast<Transform>().Select(c => c.name).ToArray();
+		return names.Length == 0 ? "" : " (" + string.Join(", ", names) + ")";
 	}
 
 	static void Dump()
