@@ -23,11 +23,7 @@ namespace Game.Tests
 		// Drags the item to a screen point, holds still there, and lets go.
 		static void Place(AccessoryItem item, Vector2 to)
 		{
-			var from = World.ScreenOf(item.transform.position);
-			World.Drag(from, to, 20, false);
-			for (int i = 0; i < 20; i++)
-				World.Touch(TouchPhase.Stationary, to);
-			World.Touch(TouchPhase.Ended, to);
+			World.DragHoldRelease(World.ScreenOf(item.transform.position), to, 20, 20);
 		}
 
 		static Vector2 ScreenOf(MonsterPart part)
@@ -45,11 +41,6 @@ namespace Game.Tests
 			var button = Scene.Find(name);
 			World.Until(() => button.GetComponent<Renderer>().enabled);
 			World.Tap(World.ScreenOf(button.position));
-		}
-
-		static T Private<T>(object target, string field)
-		{
-			return (T)target.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(target);
 		}
 
 		// Done ends the round; true once the next DrawScene has loaded.
@@ -127,7 +118,7 @@ namespace Game.Tests
 		{
 			World.Start("AccessoryScene");
 			var first = Monster;
-			var order = Private<System.Collections.Generic.List<int>>(GameManager.Instance, "m_MonsterIndeces");
+			var order = World.Private<System.Collections.Generic.List<int>>(GameManager.Instance, "m_MonsterIndeces");
 			Stamp("Prop", Monster.Head);
 			TapButton("DoneButton");
 			Assert.True(World.Until(() => first.Animator.CurrentState == Monster.States.Scared, 600));
@@ -154,7 +145,7 @@ namespace Game.Tests
 			Assert.True(World.Until(() => Application.loadedLevelName == "Title", 600));
 			World.Seconds(1);
 			Assert.Equal(0, GameManager.Instance.NumRoundsComplete);
-			Assert.Null(Private<Monster>(GameManager.Instance, "m_Monster"));
+			Assert.Null(World.Private<Monster>(GameManager.Instance, "m_Monster"));
 			Assert.False(home.GetComponent<Renderer>().enabled);
 			Assert.Empty(World.Errors);
 		}
@@ -210,7 +201,7 @@ namespace Game.Tests
 		public void RoundsWalkTheShuffledSevenAndCount()
 		{
 			World.Start("AccessoryScene");
-			var order = Private<System.Collections.Generic.List<int>>(GameManager.Instance, "m_MonsterIndeces");
+			var order = World.Private<System.Collections.Generic.List<int>>(GameManager.Instance, "m_MonsterIndeces");
 			Assert.Equal(Enumerable.Range(1, 7), order.OrderBy(i => i));
 			for (int round = 1; round <= 8; round++)
 			{

@@ -26,11 +26,7 @@ namespace Game.Tests
 		// Drags the food to a screen point, holds it there still, then lets go.
 		static void DragFood(FoodItem item, Vector2 to)
 		{
-			var from = World.ScreenOf(item.transform.position);
-			World.Drag(from, to, 40, false);
-			for (int i = 0; i < 30; i++)
-				World.Touch(TouchPhase.Stationary, to);
-			World.Touch(TouchPhase.Ended, to);
+			World.DragHoldRelease(World.ScreenOf(item.transform.position), to, 40, 30);
 		}
 
 		// The eat check sees the head before the food tracker bends it, so aim a little above the drawn mouth.

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using BelreVo;
 using SagoEngine;
 using SagoNavigation;
@@ -35,11 +34,6 @@ namespace Game.Tests
 			public void OnMeshAnimatorFrame(MeshAnimator animator) { Calls.Add("Frame" + animator.CurrentFrame); }
 			public void OnMeshAnimatorPlay(MeshAnimator animator) { Calls.Add("Play"); }
 			public void OnMeshAnimatorStop(MeshAnimator animator) { Calls.Add("Stop"); }
-		}
-
-		static T Private<T>(object target, string field)
-		{
-			return (T)target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
 		}
 
 		// Three slime taps reveal the monster (DrawSceneController.OnTouchBegan via MonsterPicker); then painting is on.
@@ -95,7 +89,7 @@ namespace Game.Tests
 			var manager = GameManager.Instance;
 			var monster = manager.Monster;
 			var draw = Object.FindObjectOfType<DrawSceneController>();
-			Assert.Contains(draw, Private<List<IMonsterAnimatorDelegate>>(monster.Animator, "mDelegates"));
+			Assert.Contains(draw, World.Private<List<IMonsterAnimatorDelegate>>(monster.Animator, "mDelegates"));
 
 			manager.GoToScene("EatScene", 0);
 			Assert.True(World.Until(() => Application.loadedLevelName == "EatScene"));
@@ -105,7 +99,7 @@ namespace Game.Tests
 			Assert.False(surface.gameObject.activeSelf);
 			var eat = Object.FindObjectOfType<EatSceneController>();
 			Assert.Equal("EatScene", eat.SceneName);
-			var delegates = Private<List<IMonsterAnimatorDelegate>>(monster.Animator, "mDelegates");
+			var delegates = World.Private<List<IMonsterAnimatorDelegate>>(monster.Animator, "mDelegates");
 			Assert.DoesNotContain(draw, delegates);
 			Assert.Contains(eat, delegates);
 			// The persistent objects survive, and the transitions are gone.

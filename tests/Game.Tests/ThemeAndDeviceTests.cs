@@ -38,12 +38,6 @@ namespace Game.Tests
 			World.Frames(1);
 		}
 
-		static T Private<T>(object target, string name)
-		{
-			var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
-			return (T)target.GetType().GetProperty(name, flags).GetValue(target);
-		}
-
 		[Theory]
 		[InlineData("halloween", true)]
 		[InlineData("default", false)]
@@ -126,8 +120,8 @@ namespace Game.Tests
 			EngineHost.LoadScene("AccessoryScene");
 			World.Frames(1);
 			var scene = Scene("AccessoryScene").GetComponent<AccessorySceneManager>();
-			Assert.Equal(slow ? 50 : 100, Private<int>(scene, "MaxStickers"));
-			Assert.Equal(slow ? 6 : 12, Private<int>(scene, "MaxShookOffItems"));
+			Assert.Equal(slow ? 50 : 100, World.Private<int>(scene, "MaxStickers"));
+			Assert.Equal(slow ? 6 : 12, World.Private<int>(scene, "MaxShookOffItems"));
 			Assert.Empty(World.Errors);
 		}
 

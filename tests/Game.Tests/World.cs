@@ -74,6 +74,23 @@ namespace Game.Tests
 				Touch(TouchPhase.Ended, to);
 		}
 
+		// Drags to a point, holds still there for a while, then lets go (a slow release).
+		public static void DragHoldRelease(Vector2 from, Vector2 to, int moveFrames, int holdFrames)
+		{
+			Drag(from, to, moveFrames, false);
+			for (int i = 0; i < holdFrames; i++)
+				Touch(TouchPhase.Stationary, to);
+			Touch(TouchPhase.Ended, to);
+		}
+
+		// State the game keeps private (a field, else a property).
+		public static T Private<T>(object target, string name)
+		{
+			var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+			var field = target.GetType().GetField(name, flags);
+			return (T)(field != null ? field.GetValue(target) : target.GetType().GetProperty(name, flags).GetValue(target));
+		}
+
 		public static void Shake(float strength = 8)
 		{
 			foreach (var x in new[] { strength, -strength, 0 })
