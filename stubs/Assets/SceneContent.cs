@@ -186,11 +186,11 @@ namespace Placeholders
 			}
 		}
 
-		// The framework's title: a plain SceneController (so the navigator reports "Title"), the title art with its
-		// gradient and animation, the FPS text, and the persistent biz controller (made once).
+		// The title: its controller (a tap plays), the title art with its gradient and animation, the FPS text, and the
+		// persistent biz controller (made once).
 		static void Title()
 		{
-			var root = Root<SceneController>("Title");
+			var root = Root<TitleSceneController>("Title");
 			var art = Node("TitleArt", root, 0, 0, 100);
 			art.AddComponent<HalloweenTitleArt>().HalloweenArt = TitleAnimation("HalloweenArt");
 			var gradient = Content.Visual(Node("Gradient", art.transform, 0, 0, 100), 1, 1);

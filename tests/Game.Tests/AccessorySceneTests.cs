@@ -132,7 +132,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void HomeButtonFromTheSecondRoundGoesToTitle()
+		public void HomeButtonFromTheSecondRoundGoesToTitleWhereATapStartsTheFirstRoundAgain()
 		{
 			World.Start("AccessoryScene");
 			Stamp("Prop", Monster.Head);
@@ -146,6 +146,13 @@ namespace Game.Tests
 			World.Seconds(1);
 			Assert.Equal(0, GameManager.Instance.NumRoundsComplete);
 			Assert.Null(World.Private<Monster>(GameManager.Instance, "m_Monster"));
+			Assert.False(home.GetComponent<Renderer>().enabled);
+
+			World.Tap(new Vector2(512, 384));
+			Assert.True(World.Until(() => Application.loadedLevelName == GameManager.GAME_START_SCENE, 600));
+			World.Seconds(2);
+			Assert.Equal(0, GameManager.Instance.NumRoundsComplete);
+			Assert.NotNull(World.Private<Monster>(GameManager.Instance, "m_Monster"));
 			Assert.False(home.GetComponent<Renderer>().enabled);
 			Assert.Empty(World.Errors);
 		}
