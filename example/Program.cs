@@ -1,7 +1,7 @@
-// The host's part, as the engine does it: sets the screen and the device's stored prefs, registers the
-// placeholder content, loads the first scene, then runs frames at 1/60 s. Lines on standard input become input:
-//   tap X Y | drag X1 Y1 X2 Y2 | shake | wait SECONDS | dump | quit      (screen pixels, origin bottom-left)
-// Arguments KEY=VALUE are stored prefs, e.g. appTheme=halloween.
+// The host's part, as the engine does it: sets the screen, the device and its stored prefs, registers the
+// placeholder content, loads the first scene (Title), then runs frames at 1/60 s. Lines on standard input become input:
+//   tap X Y | drag X1 Y1 X2 Y2 | shake | wait SECONDS | pause SECONDS | dump | quit   (screen pixels, origin bottom-left)
+// Arguments: KEY=VALUE are stored prefs, e.g. appTheme=halloween; --gl-renderer NAME and --os-level N set the device.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -14,12 +14,19 @@ static class Program
 
 	static void Main(string[] args)
 	{
-		foreach (var arg in args.Where(a => a.Contains('=')))
-			EngineHost.Prefs[arg.Split('=')[0]] = arg.Split('=')[1];
+		for (int i = 0; i < args.Length; i++)
+		{
+			if (args[i] == "--gl-renderer")
+				EngineHost.AndroidGLRenderer = args[++i];
+			else if (args[i] == "--os-level")
+				EngineHost.AndroidOSVersion = int.Parse(args[++i]);
+			else if (args[i].Contains('='))
+				EngineHost.Prefs[args[i].Split('=')[0]] = args[i].Split('=')[1];
+		}
 		EngineHost.Logged += message => Console.WriteLine("log: " + message);
 		EngineHost.SetScreen(1024, 768);
 		Placeholders.Content.Register();
-		EngineHost.LoadScene(GameManager.GAME_START_SCENE);
+		EngineHost.LoadScene(GameManager.TITLE_SCENE);
 		Frames(1);
 
 		string line;
@@ -50,6 +57,11 @@ static class Program
 					break;
 				case "wait":
 					Frames(Mathf.CeilToInt(n[0] / FrameTime));
+					break;
+				case "pause":
+					EngineHost.ApplicationPause(true);
+					Frames(Mathf.CeilToInt(n[0] / FrameTime));
+					EngineHost.ApplicationPause(false);
 					break;
 				case "dump":
 					Dump();
