@@ -19,6 +19,8 @@ namespace SagoEngine
 		bool mIsPlaying;
 		float mTime;
 		int mLoopCount;
+		// Play and Jump report their frame on the next Update, once the caller has set its state.
+		bool mFramePending;
 
 		public MeshAnimationAsset Animation
 		{
@@ -61,14 +63,10 @@ namespace SagoEngine
 			mTime = 0;
 			mLoopCount = 0;
 			SetFrame(frame);
+			mFramePending = true;
 			if (Delegate != null)
 			{
 				Delegate.OnMeshAnimatorPlay(this);
-			}
-			// Skipped when the Play callback already moved on (Jump/Stop from inside it).
-			if (mIsPlaying && Delegate != null)
-			{
-				Delegate.OnMeshAnimatorFrame(this);
 			}
 		}
 
@@ -79,7 +77,8 @@ namespace SagoEngine
 				return;
 			}
 			mIsPlaying = false;
-			ShowFrame(frame);
+			SetFrame(frame);
+			mFramePending = true;
 		}
 
 		public void Stop()
@@ -97,7 +96,16 @@ namespace SagoEngine
 
 		void Update()
 		{
-			if (!mIsPlaying)
+			if (mFramePending)
+			{
+				mFramePending = false;
+				if (Delegate != null)
+				{
+					Delegate.OnMeshAnimatorFrame(this);
+				}
+			}
+			// A callback that played or jumped again holds the new frame until its report.
+			if (!mIsPlaying || mFramePending)
 			{
 				return;
 			}

@@ -129,6 +129,8 @@ namespace Game.Tests
 			Assert.Equal(ToothBrush.ToothPasteState.ToothPasteStateFinished, brush.CurrentPasteState);
 			Assert.Equal(ToothBrush.BrushOrientation.DefaultNoToothpaste, brush.CurrentOrientation);
 			Assert.Equal(Monster.States.BrushingReveal, Monster.Animator.CurrentState);
+			var reveal = Monster.AudioController.Reactions[(int)MonsterAudioController.States.BrushingReveal].Source;
+			Assert.True(World.Until(() => reveal.isPlaying, 5));
 			Assert.NotNull(Mouth.transform.Find("Sparkle(Clone)"));
 			Assert.True(World.Until(() => Application.loadedLevelName == "AccessoryScene"));
 			Assert.Empty(World.Errors);

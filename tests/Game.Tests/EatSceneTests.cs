@@ -127,6 +127,9 @@ namespace Game.Tests
 			Assert.Null(Mouth.TeethLower.Transform.Find("FoodBitsMouth" + Mouth.TypeIndex + "(Clone)"));
 			Assert.Equal(0, OutOfStash());
 			Assert.True(World.Until(() => Application.loadedLevelName == "BrushScene", 1500));
+			// The brush scene's intro sound starts on its trigger frame of the mouth's intro.
+			Assert.True(World.Until(() => M.AudioController.Reactions[(int)MonsterAudioController.States.BrushingIntro].Source.isPlaying, 5));
+			Assert.Equal(Monster.States.BrushingIntro, Mouth.CurrentState);
 			Assert.Empty(World.Errors);
 		}
 
