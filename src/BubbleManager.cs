@@ -61,12 +61,12 @@ public class BubbleManager : MonoBehaviour
 				// each axis.
 				float distance = Vector3.Distance(touch.PreviousPosition, touch.Position);
 				float velocity = distance * 0.8f;
-				bubble.GetComponent<Bubble>().mVelocity = new Vector3(velocity, velocity, velocity);
 				bubble.GetComponent<Bubble>().mMaxScale = MaxScaleSize;
 				// .material gives this renderer its own material instance.
 				bubble.GetComponent<Renderer>().material.color = bubbleColor;
 				// Must come after mMaxScale is assigned, because RandomScale reads it.
 				bubble.GetComponent<Bubble>().Initialize();
+				bubble.GetComponent<Bubble>().mVelocity = new Vector3(velocity, velocity, velocity);
 			}
 		}
 

@@ -73,6 +73,12 @@ namespace Game.Tests
 				most = Math.Max(most, bubbles.Cast<Transform>().Count(b => b.gameObject.activeSelf));
 			});
 			Assert.True(most > 0);
+			// The suds fly off with the stroke and slow down.
+			var suds = bubbles.Cast<Transform>().Where(b => b.gameObject.activeSelf).ToDictionary(b => b, b => b.position);
+			World.Frames(1);
+			var moved = suds.Keys.ToDictionary(b => b, b => Vector3.Distance(suds[b], b.position));
+			World.Frames(1);
+			Assert.Contains(suds.Keys, b => moved[b] > 1 && Vector3.Distance(suds[b], b.position) - moved[b] < moved[b]);
 			Assert.True(headX.Max() - headX.Min() > 20);
 			Assert.Equal(ToothBrush.BrushOrientation.ThreeQuarterUp, brush.CurrentOrientation);
 			Assert.Equal(MonsterTeeth.ColorState.Beige, Mouth.TeethUpper.TargetColorState);
