@@ -1,6 +1,5 @@
 using UnityEngine;
 using SagoApp;
-using Gradient = SagoApp.Gradient;
 using SagoMesh;
 
 public class HalloweenTitleArt : MonoBehaviour

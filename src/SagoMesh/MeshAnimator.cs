@@ -2,8 +2,7 @@ using UnityEngine;
 
 namespace SagoMesh
 {
-	// Loops its source's animation (the IMeshAnimatorSource on this object) from Start, and tells
-	// the IMeshAnimatorObserver on this object of Play, Jump and Stop.
+	// Loops its source's animation (the IMeshAnimatorSource on this object) from Start.
 	public class MeshAnimator : MonoBehaviour
 	{
 		int mCurrentFrame;
@@ -19,8 +18,6 @@ namespace SagoMesh
 			}
 		}
 
-		IMeshAnimatorObserver Observer { get { return GetComponent<IMeshAnimatorObserver>(); } }
-
 		public void Play()
 		{
 			if (!Animation || Animation.Frames.Length == 0)
@@ -30,37 +27,6 @@ namespace SagoMesh
 			mIsPlaying = true;
 			mTime = 0;
 			ShowFrame(0);
-			if (Observer != null)
-			{
-				Observer.OnMeshAnimatorPlay(this);
-			}
-		}
-
-		public void Jump(int frame)
-		{
-			if (!Animation || Animation.Frames.Length == 0)
-			{
-				return;
-			}
-			mIsPlaying = false;
-			ShowFrame(Mathf.Clamp(frame, 0, Animation.Frames.Length - 1));
-			if (Observer != null)
-			{
-				Observer.OnMeshAnimatorJump(this);
-			}
-		}
-
-		public void Stop()
-		{
-			if (!mIsPlaying)
-			{
-				return;
-			}
-			mIsPlaying = false;
-			if (Observer != null)
-			{
-				Observer.OnMeshAnimatorStop(this);
-			}
 		}
 
 		void Start()
