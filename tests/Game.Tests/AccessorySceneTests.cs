@@ -7,17 +7,14 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class AccessorySceneTests
+	public class AccessorySceneTests : MonsterSceneTests
 	{
 		static Transform Scene { get { return GameObject.Find("AccessoryScene").transform; } }
-		static Monster Monster { get { return GameManager.Instance.Monster; } }
 
 		// The floating prop or sticker clone, once it has risen.
 		static AccessoryItem Floating(string kind)
 		{
-			AccessoryItem item = null;
-			World.Until(() => (item = Scene.Find("ActiveAccessories").GetComponentsInChildren<AccessoryItem>().FirstOrDefault(i => i.name.StartsWith(kind) && i.CurrentState == ActivityItem.States.Float)) != null);
-			return item;
+			return World.Floating(() => Scene.Find("ActiveAccessories").GetComponentsInChildren<AccessoryItem>().Where(i => i.name.StartsWith(kind)));
 		}
 
 		// Drags the item to a screen point, holds still there, and lets go.
@@ -72,20 +69,6 @@ namespace Game.Tests
 			Assert.Equal(ActivityItem.States.Drop, sticker.CurrentState);
 			Assert.True(World.Until(() => !sticker));
 			Assert.NotNull(Floating("Sticker"));
-			Assert.Empty(World.Errors);
-		}
-
-		[Fact]
-		public void ShakingKnocksStampedAccessoriesOff()
-		{
-			World.Start("AccessoryScene");
-			Stamp("Prop", Monster.Head);
-			var prop = Monster.Head.AccessoryItems.Single();
-			World.Seconds(1);
-			World.Shake();
-
-			Assert.Equal(ActivityItem.States.Drop, prop.CurrentState);
-			Assert.True(World.Until(() => !prop));
 			Assert.Empty(World.Errors);
 		}
 
@@ -201,6 +184,8 @@ namespace Game.Tests
 			World.Shake();
 			Assert.All(stamped.Skip(45), item => Assert.Equal(ActivityItem.States.Drop, item.CurrentState));
 			Assert.All(stamped.Skip(1).Take(44), item => Assert.Equal(ActivityItem.States.Stamped, item.CurrentState));
+			// The knocked-off ones fall away and are gone.
+			Assert.True(World.Until(() => !stamped[50]));
 			Assert.Empty(World.Errors);
 		}
 

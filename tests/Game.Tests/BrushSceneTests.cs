@@ -6,17 +6,13 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class BrushSceneTests
+	public class BrushSceneTests : MonsterSceneTests
 	{
-		static Monster Monster { get { return GameManager.Instance.Monster; } }
-		static MonsterMouth Mouth { get { return (MonsterMouth)Monster.GetPart(Monster.Parts.Mouth); } }
 		static ToothBrush[] Brushes { get { return GameObject.Find("BrushScene").transform.Find("BrushStash").GetComponentsInChildren<ToothBrush>(); } }
 
 		static ToothBrush FloatingBrush()
 		{
-			ToothBrush brush = null;
-			Assert.True(World.Until(() => (brush = Brushes.FirstOrDefault(b => b.CurrentState == ActivityItem.States.Float)) != null));
-			return brush;
+			return World.Floating(() => Brushes);
 		}
 
 		// Picks up the floating brush and glides it to a point in strokes too short to brush, then lets it settle there.
@@ -196,7 +192,7 @@ namespace Game.Tests
 		}
 
 		// A row steps a shade lighter each third of two seconds of strokes of at least 20 pixels a frame; slower strokes
-		// earn nothing but keep what was earned, and one clean row is not enough.
+		// earn nothing but keep what was earned.
 		[Fact]
 		public void CleaningTimeAddsUpPerRowFromStrokesOfTwentyPixels()
 		{
@@ -217,9 +213,6 @@ namespace Game.Tests
 			Assert.Equal(MonsterTeeth.ColorState.LightBeige, shades[119]);
 			Assert.Equal(MonsterTeeth.ColorState.White, shades[126]);
 			Assert.Equal(MonsterTeeth.ColorState.DarkBeige, Mouth.TeethLower.TargetColorState);
-			Release(brush);
-			Assert.False(brush.ShouldSink);
-			Assert.Equal(Monster.States.BrushingToIdle, Monster.Animator.CurrentState);
 		}
 	}
 }

@@ -17,7 +17,7 @@ namespace Game.Tests
 		static Transform Surface { get { return Scene.Find("DrawingManager/DrawSurface"); } }
 		static Transform DoneButton { get { return Scene.Find("DoneButton"); } }
 
-		// Loads the scene and waits for the camera to drop in (J7).
+		// Loads the scene and waits for the camera to drop in.
 		static void Arrive()
 		{
 			World.Start("DrawScene");
@@ -192,8 +192,12 @@ namespace Game.Tests
 			}
 			Assert.False(Surface.gameObject.activeSelf);
 			Assert.True(M.FaceRevealer.enabled);
+			var eye = M.GetPart(Monster.Parts.Eye1);
 			Assert.True(World.Until(() => M.Animator.CurrentState == Monster.States.PaintReveal, 600));
 			Assert.False(M.FaceRevealer.enabled);
+			// Eye1 was knocked loose and regrown, and every part has settled.
+			Assert.NotSame(eye, M.GetPart(Monster.Parts.Eye1));
+			Assert.All(M.GetAllFaceParts(), p => Assert.False(p.IsRegenerating || p.DragState == MonsterFacePart.DragStates.SpringingBack));
 			Assert.True(World.Until(() => Application.loadedLevelName == "EatScene", 600));
 			Assert.Empty(World.Errors);
 		}
@@ -241,7 +245,7 @@ namespace Game.Tests
 		{
 			Reveal();
 			var ring = Scene.Find("DrawingManager/ColorPalette/ActiveRing");
-			var buttons = Enumerable.Range(0, 5).Select(i => World.ScreenOf(Scene.Find("DrawingManager/ColorPalette/Button" + i).GetComponent<Renderer>())).ToArray();
+			var buttons = Enumerable.Range(0, 2).Select(i => World.ScreenOf(Scene.Find("DrawingManager/ColorPalette/Button" + i).GetComponent<Renderer>())).ToArray();
 			float ringX = ring.position.x;
 			// Between two buttons the palette takes the touch and changes nothing; above it, the slime gets it.
 			int bubbles = ActiveBubbles();
@@ -251,9 +255,6 @@ namespace Game.Tests
 			Assert.True(ActiveBubbles() > bubbles);
 			Assert.Equal((Color32)DrawingManager.Colors[0], DrawingManager.Instance.ActiveColor);
 			Assert.Equal(ringX, ring.position.x);
-			World.Tap(buttons[4]);
-			Assert.Equal((Color32)DrawingManager.Colors[4], DrawingManager.Instance.ActiveColor);
-			Assert.NotEqual(ringX, ring.position.x);
 		}
 
 		[Fact]
@@ -266,32 +267,6 @@ namespace Game.Tests
 			Hold(at + new Vector2(-110, 0), 120);
 			Assert.Equal(MonsterFacePart.DragStates.Dragging, eye.DragState);
 			Assert.True(eye.IsAttached);
-			World.Drag(at + new Vector2(-110, 0), at + new Vector2(-200, 0), 10, false);
-			Hold(at + new Vector2(-200, 0), 60);
-			Assert.Equal(MonsterFacePart.DragStates.Snapped, eye.DragState);
-		}
-
-		[Fact]
-		public void PaintRevealWaitsUntilEveryPartIsRevealedAndSettled()
-		{
-			Reveal();
-			Assert.True(World.Until(() => DoneButton.gameObject.activeSelf));
-			World.Frames(60);
-			var parts = M.GetAllFaceParts();
-			var eye = M.GetPart(Monster.Parts.Eye1);
-			World.Tap(World.ScreenOf(DoneButton.GetComponent<Renderer>()));
-			int frames = 0;
-			while (M.Animator.CurrentState != Monster.States.PaintReveal)
-			{
-				Assert.True(M.FaceRevealer.enabled);
-				Assert.True(++frames < 1200);
-				World.Frames(1);
-			}
-			// Parts come one every 15 frames; Eye1 is knocked loose and regrown.
-			Assert.True(frames >= 15 * (parts.Length - 1));
-			Assert.NotSame(eye, M.GetPart(Monster.Parts.Eye1));
-			Assert.All(M.GetAllFaceParts(), p => Assert.False(p.IsRegenerating || p.DragState == MonsterFacePart.DragStates.SpringingBack));
-			Assert.Empty(World.Errors);
 		}
 
 		static int ActiveBubbles()

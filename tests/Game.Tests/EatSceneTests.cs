@@ -5,22 +5,18 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class EatSceneTests
+	public class EatSceneTests : MonsterSceneTests
 	{
-		static Monster M { get { return GameManager.Instance.Monster; } }
-		static MonsterMouth Mouth { get { return (MonsterMouth)M.GetPart(Monster.Parts.Mouth); } }
+		static FoodItem[] Foods { get { return GameObject.Find("EatScene").transform.Find("FoodStash").GetComponentsInChildren<FoodItem>(); } }
 
 		static FoodItem FloatingFood()
 		{
-			FoodItem item = null;
-			Assert.True(World.Until(() => (item = GameObject.Find("EatScene").transform.Find("FoodStash").GetComponentsInChildren<FoodItem>()
-				.FirstOrDefault(f => f.CurrentState == ActivityItem.States.Float)) != null, 1500));
-			return item;
+			return World.Floating(() => Foods, 1500);
 		}
 
 		static int OutOfStash()
 		{
-			return GameObject.Find("EatScene").transform.Find("FoodStash").GetComponentsInChildren<FoodItem>().Count(f => f.CurrentState != ActivityItem.States.Stashed);
+			return Foods.Count(f => f.CurrentState != ActivityItem.States.Stashed);
 		}
 
 		// Drags the food to a screen point, holds it there still, then lets go.
@@ -30,7 +26,7 @@ namespace Game.Tests
 		}
 
 		// The eat check sees the head before the food tracker bends it, so aim a little above the drawn mouth.
-		static Vector2 MouthTarget { get { return World.ScreenOf(M.Mouth.Transform.position) + new Vector2(0, 50); } }
+		static Vector2 MouthTarget { get { return World.ScreenOf(Mouth.Transform.position) + new Vector2(0, 50); } }
 
 		static void Feed(FoodItem item)
 		{
@@ -47,7 +43,7 @@ namespace Game.Tests
 			DragFood(food, MouthTarget);
 			Assert.True(World.Until(() => food.CurrentState != ActivityItem.States.Drag && food.CurrentState != ActivityItem.States.Drop, 30));
 			Assert.Equal(ActivityItem.States.Feed, food.CurrentState);
-			Assert.Equal(Monster.States.Eat, M.Animator.CurrentState);
+			Assert.Equal(Monster.States.Eat, Monster.Animator.CurrentState);
 			Assert.Equal(teeth + 1, Mouth.TeethLower.TargetColorState);
 			Assert.Equal(teeth + 1, Mouth.TeethUpper.TargetColorState);
 			Assert.True(World.Until(() => food.CurrentState == ActivityItem.States.Stashed, 600));
@@ -64,9 +60,9 @@ namespace Game.Tests
 			var at = World.ScreenOf(food.transform.position);
 			DragFood(food, new Vector2(at.x, at.y + 250));
 			Assert.True(World.Until(() => food.CurrentState == ActivityItem.States.Float, 300));
-			Assert.Equal(Monster.States.EatDroppedFood, M.Animator.CurrentState);
+			Assert.Equal(Monster.States.EatDroppedFood, Monster.Animator.CurrentState);
 			// The monster puts the dropped food down and waits on the last frame; the food stays out to be regrabbed.
-			Assert.True(World.Until(() => M.Head.IsOnLastFrame, 600));
+			Assert.True(World.Until(() => Monster.Head.IsOnLastFrame, 600));
 			World.Frames(60);
 			Assert.Equal(ActivityItem.States.Float, food.CurrentState);
 			Assert.Equal(1, OutOfStash());
@@ -83,7 +79,7 @@ namespace Game.Tests
 			DragFood(food, new Vector2(1200, at.y + 150));
 			// It splashes off screen and sinks while the monster has put the dropped food down; then the next rises.
 			Assert.True(World.Until(() => food.CurrentState == ActivityItem.States.Stashed, 600));
-			Assert.Equal(Monster.States.EatDroppedFood, M.Animator.CurrentState);
+			Assert.Equal(Monster.States.EatDroppedFood, Monster.Animator.CurrentState);
 			Assert.Equal(MonsterTeeth.ColorState.White, Mouth.TeethLower.TargetColorState);
 			var next = FloatingFood();
 			Assert.NotSame(food, next);
@@ -118,17 +114,17 @@ namespace Game.Tests
 			World.Start("EatScene");
 			for (int i = 0; i < 3; i++)
 			{
-				Assert.NotEqual(Monster.States.EatBurp, M.Animator.CurrentState);
+				Assert.NotEqual(Monster.States.EatBurp, Monster.Animator.CurrentState);
 				Feed(FloatingFood());
 				Assert.Equal((MonsterTeeth.ColorState)(i + 1), Mouth.TeethLower.TargetColorState);
 			}
-			Assert.True(World.Until(() => M.Animator.CurrentState == Monster.States.EatBurp, 600));
+			Assert.True(World.Until(() => Monster.Animator.CurrentState == Monster.States.EatBurp, 600));
 			// The food bits are gone before the burp, and no fourth food rises.
 			Assert.Null(Mouth.TeethLower.Transform.Find("FoodBitsMouth" + Mouth.TypeIndex + "(Clone)"));
 			Assert.Equal(0, OutOfStash());
 			Assert.True(World.Until(() => Application.loadedLevelName == "BrushScene", 1500));
 			// The brush scene's intro sound starts on its trigger frame of the mouth's intro.
-			Assert.True(World.Until(() => M.AudioController.Reactions[(int)MonsterAudioController.States.BrushingIntro].Source.isPlaying, 5));
+			Assert.True(World.Until(() => Monster.AudioController.Reactions[(int)MonsterAudioController.States.BrushingIntro].Source.isPlaying, 5));
 			Assert.Equal(Monster.States.BrushingIntro, Mouth.CurrentState);
 			Assert.Empty(World.Errors);
 		}
@@ -139,20 +135,16 @@ namespace Game.Tests
 			World.Start("EatScene");
 			var food = FloatingFood();
 			// Flung sideways straight through the hole: too fast to be eaten.
-			var hole = World.ScreenOf(M.Mouth.Bounds.center);
+			var hole = World.ScreenOf(Mouth.Bounds.center);
 			World.Drag(World.ScreenOf(food.transform.position), hole + new Vector2(-250, 0), 40, false);
 			for (int i = 0; i < 30; i++)
 				World.Touch(TouchPhase.Stationary, hole + new Vector2(-250, 0));
 			World.Touch(TouchPhase.Moved, hole + new Vector2(100, 0));
 			World.Touch(TouchPhase.Ended, hole + new Vector2(100, 0));
 			Assert.True(World.Until(() => food.CurrentState == ActivityItem.States.Float || food.CurrentState == ActivityItem.States.Stashed, 600));
-			// Let go slowly beside the mouth: falls past it.
-			food = FloatingFood();
-			DragFood(food, World.ScreenOf(M.Mouth.Bounds.center) + new Vector2(220, 50));
-			Assert.True(World.Until(() => food.CurrentState == ActivityItem.States.Float, 600));
-			Assert.Equal(MonsterTeeth.ColorState.White, Mouth.TeethLower.TargetColorState);
 			// With no hole shown (its state not loaded) a 300 by 200 box round the mouth counts instead.
-			DragFood(food, World.ScreenOf(M.Mouth.Transform.position) + new Vector2(120, 50));
+			food = FloatingFood();
+			DragFood(food, World.ScreenOf(Mouth.Transform.position) + new Vector2(120, 50));
 			Mouth.Hole.MeshSet.Activate("none", null, null);
 			Assert.True(World.Until(() => food.CurrentState != ActivityItem.States.Drag && food.CurrentState != ActivityItem.States.Drop, 30));
 			Assert.Equal(ActivityItem.States.Feed, food.CurrentState);

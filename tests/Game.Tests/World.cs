@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using BelreVo;
 using UnityEngine;
 using Xunit;
 
@@ -51,6 +52,14 @@ namespace Game.Tests
 				Frames(1);
 			}
 			return condition();
+		}
+
+		// The first of the items that floats (risen, ready to grab), once one does.
+		public static T Floating<T>(Func<IEnumerable<T>> items, int maxFrames = 3000) where T : ActivityItem
+		{
+			T item = null;
+			Assert.True(Until(() => (item = items().FirstOrDefault(i => i.CurrentState == ActivityItem.States.Float)) != null, maxFrames));
+			return item;
 		}
 
 		public static void Touch(TouchPhase phase, Vector2 position)
@@ -115,5 +124,12 @@ namespace Game.Tests
 		{
 			get { return Logs.Where(l => l.Contains("Exception")); }
 		}
+	}
+
+	// The scenes' tests reach the game's monster and its mouth here.
+	public class MonsterSceneTests
+	{
+		protected static Monster Monster { get { return GameManager.Instance.Monster; } }
+		protected static MonsterMouth Mouth { get { return Monster.Mouth; } }
 	}
 }
