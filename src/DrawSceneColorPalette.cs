@@ -127,8 +127,7 @@ public class DrawSceneColorPalette : MonoBehaviour
 		var ray = Camera.ScreenPointToRay(touch.Position);
 
 		RaycastHit hit;
-		// The layer index is bit-inverted as given rather than shifted into a mask.
-		var raycast = Physics.Raycast(ray, out hit, Camera.farClipPlane, ~ColliderLayerMask);
+		var raycast = Physics.Raycast(ray, out hit, Camera.farClipPlane, 1 << ColliderLayerMask);
 		if (raycast)
 		{
 			var colorIndex = Buttons.IndexOf(hit.collider);

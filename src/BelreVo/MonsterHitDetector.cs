@@ -14,8 +14,8 @@ namespace BelreVo {
 			MonsterPart result = null;
 			Ray ray = Camera.ScreenPointToRay(screenPoint);
 			BoxCollidersEnableAll(true);
-			// Each pass casts the same ray, so the first pass decides the result and the loop ends
-			// there.
+			// A part whose box is hit but whose mesh is missed has its box turned off, so the next
+			// pass reaches the part behind it.
 			foreach (MonsterPart from in Monster.GetAllParts()) {
 				MonsterPart detected = PerformRaycast(ray);
 				bool valid = (detected && useMeshColliders) ? DetectMeshCollider(detected, ray) : true;
@@ -24,6 +24,7 @@ namespace BelreVo {
 					result = detected;
 					break;
 				}
+				detected.BoxColliderEnable(false);
 			}
 			// BoxColliders seems to cost performance
 			BoxCollidersEnableAll(false);
@@ -58,7 +59,7 @@ namespace BelreVo {
 		}
 
 		int ColliderLayerMask {
-			// NameToLayer gives a layer index, but the raycast uses it as a bit mask.
+			// NameToLayer gives a layer index; the raycast shifts it into a bit mask.
 			get { return LayerMask.NameToLayer("MonsterHitDetector"); }
 		}
 
@@ -96,7 +97,7 @@ namespace BelreVo {
 		MonsterPart PerformRaycast(Ray ray) {
 			MonsterPart part = null;
 			RaycastHit hit;
-			bool hitTest = Physics.Raycast(ray, out hit, Camera.farClipPlane, ~ColliderLayerMask);
+			bool hitTest = Physics.Raycast(ray, out hit, Camera.farClipPlane, 1 << ColliderLayerMask);
 			if (hitTest) {
 				part = MonsterPart.PartFromCollider(hit.collider);
 			}

@@ -154,6 +154,9 @@ namespace Game.Tests
 			var sticker = Floating("Sticker");
 			var underSlime = World.ScreenOf(GameManager.Instance.Slime.Middle.Surface) - Vector2.up * 15;
 			Assert.Same(Monster.Neck, Monster.HitDetector.Detect(underSlime, true));
+			// Inside an eye's box (its lash) but off its mesh (its mask), the head behind it is found.
+			var eye = Monster.GetPart(Monster.Parts.Eye1);
+			Assert.Same(Monster.Head, Monster.HitDetector.Detect(World.ScreenOf(eye.transform.position + Vector3.right * 31), true));
 			Place(sticker, underSlime);
 			Assert.Equal(ActivityItem.States.Drop, sticker.CurrentState);
 			Assert.Empty(World.Errors);

@@ -247,12 +247,14 @@ namespace Game.Tests
 			var ring = Scene.Find("DrawingManager/ColorPalette/ActiveRing");
 			var buttons = Enumerable.Range(0, 2).Select(i => World.ScreenOf(Scene.Find("DrawingManager/ColorPalette/Button" + i).GetComponent<Renderer>())).ToArray();
 			float ringX = ring.position.x;
-			// Between two buttons the palette takes the touch and changes nothing; above it, the slime gets it.
-			int bubbles = ActiveBubbles();
-			World.Tap((buttons[0] + buttons[1]) / 2);
-			Assert.Equal(bubbles, ActiveBubbles());
-			World.Tap(buttons[1] + new Vector2(0, 60));
-			Assert.True(ActiveBubbles() > bubbles);
+			// Between two buttons the palette's ray meets no button (not the paint surface behind them), and
+			// above the palette it is not cast: the slime gets both.
+			foreach (var tap in new[] { (buttons[0] + buttons[1]) / 2, buttons[1] + new Vector2(0, 60) })
+			{
+				int bubbles = ActiveBubbles();
+				World.Tap(tap);
+				Assert.True(ActiveBubbles() > bubbles);
+			}
 			Assert.Equal((Color32)DrawingManager.Colors[0], DrawingManager.Instance.ActiveColor);
 			Assert.Equal(ringX, ring.position.x);
 		}
