@@ -92,7 +92,7 @@ namespace BelreVo
 			var angle = rot * Vector3.Angle(coord, Axis);												// angle to anchor coord
 			var anchor = (Vector2)(Quaternion.Euler(angle * Vector3.forward) * (Vector3)coord);			// rotate the anchor to align with head
 
-			return anchor;
+			return anchor + (Vector2)Transform.position;
 		}
 
 		Vector2 GetHeadOffset(Vector3 anchor) {

@@ -47,6 +47,8 @@ namespace Game.Tests
 		public void ThreeSlimeTapsRevealTheMonster()
 		{
 			Arrive();
+			// The neck's tip follows the bobbing head.
+			Assert.Equal(M.Head.Transform.position.y, M.Neck.Max.position.y, 1);
 			var palette = Scene.Find("DrawingManager/ColorPalette");
 			float hidden = palette.position.y;
 			for (int i = 1; i <= 3; i++)
