@@ -159,13 +159,12 @@ namespace BelreVo
 			get { return mTexture; }
 			set
 			{
+				// The previous texture object is destroyed, so a caller must not go on using it
+				// after replacing or clearing it.
+				DestroyTexture();
 				mTexture = value;
-				// A null texture also destroys the previous texture object, so a caller must not
-				// go on using it after clearing.
 				if (value != null)
 					MapTextureToQuad();
-				else
-					DestroyTexture();
 			}
 		}
 		
@@ -318,7 +317,8 @@ namespace BelreVo
 			// accounting
 			
 			AccumulatedTime = 0;
-			mIsPlaying = play;
+			// A state that starts on its last frame has nothing left to play.
+			mIsPlaying = play && !IsOnLastFrame;
 		}
 		
 		protected virtual void ApplyMapUpdate()

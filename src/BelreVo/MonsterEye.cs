@@ -78,19 +78,19 @@ namespace BelreVo
 		public Vector3 LocalMapPosition
 		{
 			get { return CurrentMap
-				? (Vector3)CurrentMap.PositionAt(CurrentFrame, IsFlipped ? Vector2.right - Vector2.up : Vector2.one)
+				? (Vector3)CurrentMap.PositionAt(ClampFrame(CurrentFrame, CurrentMap), IsFlipped ? Vector2.up - Vector2.right : Vector2.one)
 				: Vector3.zero;
 			}
 		}
 
 		public Vector3 LocalMapRotation
 		{
-			get { return CurrentMap ? CurrentMap.RotationAt(CurrentFrame, IsFlipped ? -1 : 1) * Vector3.forward : Vector3.zero; }
+			get { return CurrentMap ? CurrentMap.RotationAt(ClampFrame(CurrentFrame, CurrentMap), IsFlipped ? -1 : 1) * Vector3.forward : Vector3.zero; }
 		}
 
 		public Vector3 LocalMapScale
 		{
-			get { return CurrentMap ? (Vector3)CurrentMap.ScaleAt(CurrentFrame) + Vector3.forward : Vector3.one; }
+			get { return CurrentMap ? (Vector3)CurrentMap.ScaleAt(ClampFrame(CurrentFrame, CurrentMap)) + Vector3.forward : Vector3.one; }
 		}
         
         public override Bounds Bounds
