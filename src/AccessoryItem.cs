@@ -228,13 +228,18 @@ public class AccessoryItem : ActivityItem, IActivityItemSoundController
 		            SoundPack.Play(ActivityItemSoundController.States.Sink, 0.35f);
                 }
             }
+            // With no sink sound, no OnSoundComplete comes to destroy the item, so it goes now.
+            if ((LimitSounds && cameraContainsPosition) || MuteSounds)
+            {
+                Destroy(gameObject);
+            }
 
             // Both flags apply to one drop only. They are cleared before the next reveal.
             LimitSounds = false;
             MuteSounds = false;
 
 			// The sink sound must start before the item is destroyed: OnSoundComplete destroys the
-			// item when that sound ends.
+			// item when that sound ends, else it is destroyed at the end of this frame.
 			Stash();
 			Delegate.OnActivityItemSank(this);
 

@@ -426,8 +426,8 @@ public class AccessorySceneManager : SceneController,
 		Accessories.Add(accessory);
 		
 		// Keeps at most MaxStickers stamped items; the oldest is destroyed and every remaining
-		// item moves forward by one Z_INCREMENT to give back the depth it took, so mRunningZOrder
-		// can keep decreasing without running out of room.
+		// item, and mRunningZOrder with them, moves forward by one Z_INCREMENT to give back the
+		// depth it took, so the stamps never run out of room.
 		if(Accessories.Count > MaxStickers) {
 			// Index 0 is the oldest because items are always appended at the end and regrabbed
 			// items are removed before they are stamped again.
@@ -441,6 +441,7 @@ public class AccessorySceneManager : SceneController,
 			foreach(AccessoryItem otherAccessory in Accessories) {
 				otherAccessory.Transform.position += Vector3.forward * Z_INCREMENT;
 			}
+			mRunningZOrder += Z_INCREMENT;
 		}
 		
 		RevealAccessories();

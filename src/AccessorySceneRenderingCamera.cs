@@ -27,7 +27,7 @@ public class AccessorySceneRenderingCamera : MonoBehaviour
 		
 		Vector3 cameraPosition = transform.position;
 		this.GetComponent<Camera>().transform.position = new Vector3 (cameraPosition.x,
-		                                                              imageBottom,
+		                                                              imageBottom + 0.5f * horizon,
 		                                                              cameraPosition.z);
 		
 		this.GetComponent<Camera>().orthographicSize = size;

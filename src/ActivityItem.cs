@@ -454,22 +454,20 @@ public class ActivityItem : MonoBehaviour, ISplashSlime, IPullSlime
 	{
 		foreach(Transform child in transform)
 		{
-			// Only the first child is inspected. If it has no controller, a new sound pack is
-			// created. With no children at all, this returns null.
+			// A child's controller is used; with none among the children, a new sound pack is
+			// created.
 			ActivityItemSoundController childSoundPack = child.gameObject.GetComponent<ActivityItemSoundController>();
 
-			if(childSoundPack == null)
+			if(childSoundPack != null)
 			{
-				var soundPackPrefab = Instantiate(Resources.Load("AudioAssets/Abstract/ActivityItemSounds")) as GameObject;
-				ActivityItemSoundController soundPack = soundPackPrefab.GetComponent<ActivityItemSoundController>();
-				soundPackPrefab.transform.parent = transform;
-				return soundPack;
+				return childSoundPack;
 			}
-
-			return childSoundPack;
 		}
 
-		return null;
+		var soundPackPrefab = Instantiate(Resources.Load("AudioAssets/Abstract/ActivityItemSounds")) as GameObject;
+		ActivityItemSoundController soundPack = soundPackPrefab.GetComponent<ActivityItemSoundController>();
+		soundPackPrefab.transform.parent = transform;
+		return soundPack;
 	}
 
 	protected virtual void Stash()

@@ -52,6 +52,7 @@ namespace Game.Tests
 		{
 			World.Start("AccessoryScene");
 			var prop = Floating("Prop");
+			Assert.Single(prop.GetComponentsInChildren<ActivityItemSoundController>());
 			Place(prop, ScreenOf(Monster.Head));
 
 			Assert.Equal(ActivityItem.States.Stamped, prop.CurrentState);
@@ -76,6 +77,8 @@ namespace Game.Tests
 		public void PhotoShowsAPolaroidSavesAPngAndEndsTheActivity()
 		{
 			World.Start("AccessoryScene");
+			// The capture is centred on its area, 75% of the main view's height around orthographicSize.
+			Assert.Equal(Camera.main.orthographicSize, Scene.Find("RenderingCamera").position.y);
 			EngineHost.PersistentDataPath = Directory.CreateTempSubdirectory().FullName;
 			Stamp("Prop", Monster.Head);
 			TapButton("PhotoButton");
@@ -184,11 +187,11 @@ namespace Game.Tests
 			Assert.Equal(350 - 5.0f, stamped[50].transform.position.z, 3);
 
 			World.Seconds(1);
-			World.Shake();
+			World.Shake(60);
 			Assert.All(stamped.Skip(45), item => Assert.Equal(ActivityItem.States.Drop, item.CurrentState));
 			Assert.All(stamped.Skip(1).Take(44), item => Assert.Equal(ActivityItem.States.Stamped, item.CurrentState));
-			// The knocked-off ones fall away and are gone.
-			Assert.True(World.Until(() => !stamped[50]));
+			// The knocked-off ones fly off screen, sink there without a sound, and are gone.
+			Assert.True(World.Until(() => stamped.Skip(45).All(item => !item)));
 			Assert.Empty(World.Errors);
 		}
 
