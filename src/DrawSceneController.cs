@@ -57,6 +57,7 @@ public class DrawSceneController : SceneController, ISingleTouchObserver, IMonst
 	float IdleTimer { get; set; }
 
     float SlimeTimer { get; set; }
+    int SlimeWait { get; set; }
 
     SoundEffect IntroChime
     {
@@ -373,9 +374,9 @@ public class DrawSceneController : SceneController, ISingleTouchObserver, IMonst
 
 	void UpdateDoneButton()
 	{
-		IdleTimer += 1f;
+		IdleTimer += Time.deltaTime;
 		
-		if (IdleTimer > 3 * Mathf.Round(60f))
+		if (IdleTimer > INACTIVITY_DURATION)
 		{
 			DoneButton.Pulse(true);
 			IdleTimer = 0f;
@@ -384,14 +385,16 @@ public class DrawSceneController : SceneController, ISingleTouchObserver, IMonst
 
     void UpdateSlimeEvents()
     {
-        SlimeTimer += 1;
+        SlimeTimer += Time.deltaTime;
 
-        int timeWait = Random.Range(SLIME_WAIT_MIN, SLIME_WAIT_MAX + 1);
+        // The wait is drawn once for each idle bubble, not again every frame.
+        SlimeWait = SlimeWait > 0 ? SlimeWait : Random.Range(SLIME_WAIT_MIN, SLIME_WAIT_MAX + 1);
 
-        if (SlimeTimer > (timeWait * 60))
+        if (SlimeTimer > SlimeWait)
         {
             SlimeBubbleManager.PlayIdle();
             SlimeTimer = 0f;
+            SlimeWait = 0;
         }
     }
 	

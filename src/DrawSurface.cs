@@ -100,7 +100,8 @@ public class DrawSurface : MonoBehaviour
 	private void RestoreTexture()
 	{
 		Graphics.Blit(mSavedTexture, mRenderTexture);
-		// Dropped after the restore, so a later resume only restores a fresh save.
+		// Destroyed after the restore, so a later resume only restores a fresh save.
+		Destroy(mSavedTexture);
 		mSavedTexture = null;
 	}
 }

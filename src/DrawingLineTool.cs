@@ -269,6 +269,11 @@ public class DrawingLineTool : DrawingTool
 			{
 				mDrawLineToolInfos[count].mDrawingPoints.Reset();
 				mDrawLineToolInfos[count].mSurfaceDirty = false;
+				// A slot is otherwise freed only when its dirty stroke is drawn, so an ended one is freed here.
+				if (mDrawLineToolInfos[count].mTouchEnded)
+				{
+					mDrawLineToolInfos[count].ResetState();
+				}
 			}
 		}
 		

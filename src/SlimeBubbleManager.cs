@@ -105,7 +105,9 @@ public class SlimeBubbleManager : MonoBehaviour
 		BubbleByTouch.TryGetValue(touch, out bubble);
 		
 		if (bubble != null) {	
-			bubble.OnTouchEnded(touch);
+			// A bubble that burst at full size may since have gone back to the pool and out again.
+			if (bubble.CurrentState == SlimeBubble.States.Grow)
+				bubble.OnTouchEnded(touch);
 			BubbleByTouch.Remove(touch);
 		}
 	}

@@ -131,10 +131,12 @@ namespace Game.Tests
 			RenderTexture.active = rt;
 			GL.Clear(true, true, Color.clear);
 			RenderTexture.active = null;
+			var saved = World.Private<Texture2D>(Surface.GetComponent<DrawSurface>(), "mSavedTexture");
 			EngineHost.ApplicationPause(false);
 			Assert.Equal(Color.clear, Pixel(rt));
 			World.Frames(1);
 			Assert.Equal(Paint, Pixel(rt));
+			Assert.False(saved); // the copy is let go once restored
 		}
 
 		static Color Pixel(RenderTexture rt)
@@ -217,6 +219,13 @@ namespace Game.Tests
 			World.Touch(TouchPhase.Ended, Slime);
 			Assert.Equal(SlimeBubble.States.None, bubble.CurrentState);
 			Assert.True(World.Until(() => ActiveBubbles() == 0, 600));
+			// Held on, a bubble bursts at full size and goes back to the pool; once an idle bubble comes from it,
+			// lifting the finger leaves that one alone.
+			World.Touch(TouchPhase.Began, Slime);
+			var held = Bubbles().Single(b => b.CurrentState == SlimeBubble.States.Grow);
+			Assert.True(World.Until(() => held.CurrentState == SlimeBubble.States.Automate, 900));
+			World.Touch(TouchPhase.Ended, Slime);
+			Assert.Equal(SlimeBubble.States.Automate, held.CurrentState);
 			Assert.Empty(World.Errors);
 		}
 
