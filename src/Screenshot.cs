@@ -17,10 +17,7 @@ public class Screenshot : MonoBehaviour
     {
         // store file
         DateTime date = DateTime.Now;
-        // The ID has no month, hour or separator padding, so files saved at equal day, minute,
-        // second and millisecond in different months or hours share a name and the later write
-        // replaces the earlier.
-        string photoID = date.Year + "-" + date.Day + "-" + date.Minute + "-" + date.Second + "-" + date.Millisecond;
+        string photoID = date.Year + "-" + date.Month + "-" + date.Day + "-" + date.Hour + "-" + date.Minute + "-" + date.Second + "-" + date.Millisecond;
         string photo = Application.persistentDataPath + "/photo" + photoID + ".png";
         Debug.Log("Storing photo: " + photo);
 
@@ -41,6 +38,7 @@ public class Screenshot : MonoBehaviour
         image.ReadPixels(new Rect(0, 0, width, height), 0, 0);
         
         byte[] bytes = image.EncodeToPNG();
+        Destroy(image);
         
         File.WriteAllBytes(photo, bytes);
 
@@ -60,7 +58,7 @@ public class Screenshot : MonoBehaviour
     {
         // store file
         DateTime date = DateTime.Now;
-        string photoID = date.Year + "-" + date.Day + "-" + date.Minute + "-" + date.Second + "-" + date.Millisecond;
+        string photoID = date.Year + "-" + date.Month + "-" + date.Day + "-" + date.Hour + "-" + date.Minute + "-" + date.Second + "-" + date.Millisecond;
         string photo = Application.persistentDataPath + "/photo" + photoID + ".png";
         Debug.Log("Storing photo: " + photo);
 

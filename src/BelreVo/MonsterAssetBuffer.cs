@@ -113,13 +113,13 @@ namespace BelreVo {
       // The first fill for a group picks one random index and seeds every id in that group.
       if (libraryIndex == -1) {
         switch (partId) {
-          case Monster.Parts.Eye1:
+          case Monster.Parts.Eye1: case Monster.Parts.Eye2: case Monster.Parts.Eye3:
             libraryIndex = RandomLibraryIndex(partId);
             SetLibraryIndex(Monster.Parts.Eye1, libraryIndex);
             SetLibraryIndex(Monster.Parts.Eye2, libraryIndex);
             SetLibraryIndex(Monster.Parts.Eye3, libraryIndex);
             break;
-          case Monster.Parts.Horn1:
+          case Monster.Parts.Horn1: case Monster.Parts.Horn2:
             libraryIndex = RandomLibraryIndex(partId);
             SetLibraryIndex(Monster.Parts.Horn1, libraryIndex);
             SetLibraryIndex(Monster.Parts.Horn2, libraryIndex);

@@ -62,6 +62,7 @@ namespace BelreVo
 				if (!mAccessoryContainer) {
 					mAccessoryContainer = new GameObject("AccessoryContainer").transform;
 					mAccessoryContainer.parent = Transform;
+					mAccessoryContainer.localPosition = Vector3.zero;
 					mAccessoryContainer.localScale = Vector3.one;
 					mAccessoryContainer.localEulerAngles = Vector3.zero;
 				}
