@@ -14,8 +14,8 @@ public class HalloweenTitleArt : MonoBehaviour
 			var gradient = GetComponentInChildren<Gradient>();
 			// Halloween title gradient; To matches HalloweenBGColor so the bottom blends with the
 			// camera background.
-			gradient.From = (new Color32(52, 73, 90, 255));
-			gradient.To = (new Color32(45, 64, 81, 255));
+			gradient.From = new Color32(52, 73, 90, 255);
+			gradient.To = Halloween.HalloweenBGColor;
 			
 			var meshAnimationSource = GetComponentInChildren<MeshAnimationSource>();
 			meshAnimationSource.Animation = HalloweenArt;

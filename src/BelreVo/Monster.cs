@@ -405,8 +405,7 @@ namespace BelreVo {
             if (part is MonsterMouth) {
                 return false;
             } else {
-                States _ = state;
-                if (_ == States.Eat) {
+                if (state == States.Eat) {
                     return true;
                 }
             }
@@ -573,7 +572,7 @@ namespace BelreVo {
         int offsetScale = 2;
 
         foreach (Parts eyeId in eyePartIds) {
-            Transform eyeLayoutTransform = (Transform) layout.Find(PartString(eyeId));
+            Transform eyeLayoutTransform = layout.Find(PartString(eyeId));
             if (eyeLayoutTransform) {
                 // Pushes each eye marker back by offsetScale * (layoutIndex - n) for the n-th eye
                 // found. With layout "Eyes3" the three eyes move back 6, 4 and 2 units, so earlier
@@ -621,7 +620,7 @@ namespace BelreVo {
     private void InitHorns(){
         Transform layout = FacePartsLayoutContainer.Find("Horns");
         foreach (Parts hornId in hornPartIds) {
-            Transform hornTransform = (Transform) layout.Find(PartString(hornId));
+            Transform hornTransform = layout.Find(PartString(hornId));
             if (hornTransform) {
                 AttachHorn(hornId, hornTransform, FacePartsContainer);
                 LayoutMarkersByPartId.Add(hornId, hornTransform);

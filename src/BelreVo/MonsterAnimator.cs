@@ -80,7 +80,7 @@ namespace BelreVo {
       get {
         // Unity's overloaded truthiness also treats a destroyed component as missing, so it is
         // looked up again.
-        mMonster = mMonster ? mMonster : GetComponent<Monster>() as Monster;
+        mMonster = mMonster ? mMonster : GetComponent<Monster>();
         return mMonster;
       }
     }

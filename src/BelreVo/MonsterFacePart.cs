@@ -133,8 +133,8 @@ namespace BelreVo {
 
         public MonsterLigament Ligament {
             // The ligament is created on first access, and again if the Unity object has been
-            // destroyed, since the bool cast is false for a destroyed object.
-            get { mLigament = ((bool)mLigament) ? mLigament : LoadLigament(); return mLigament; }
+            // destroyed, since a destroyed object tests false.
+            get { mLigament = mLigament ? mLigament : LoadLigament(); return mLigament; }
         }
 
         virtual public float LigamentBaseWidth { get { return LigamentJointBounds.size.x; } }
@@ -217,11 +217,11 @@ namespace BelreVo {
                 if (accessoryItem != null) {
                     // Items keep their x and y and are stacked in z one unit behind the part, each
                     // further item stepping back by the spacing.
-                    Vector3 ouroboros = Transform.position + Vector3.back;
-                    ouroboros.x = accessoryItem.Transform.position.x;
-                    ouroboros.y = accessoryItem.Transform.position.y;
-                    ouroboros.z -= (i * available);
-                    accessoryItem.Transform.position = ouroboros;
+                    Vector3 stackedPosition = Transform.position + Vector3.back;
+                    stackedPosition.x = accessoryItem.Transform.position.x;
+                    stackedPosition.y = accessoryItem.Transform.position.y;
+                    stackedPosition.z -= (i * available);
+                    accessoryItem.Transform.position = stackedPosition;
                 }
             }
         }
@@ -241,7 +241,7 @@ namespace BelreVo {
         /// otherwise outlive it.
         /// </summary>
         void DestroyLigament() {
-            if ((bool)mLigament) {
+            if (mLigament) {
                 Destroy(mLigament.gameObject);
                 mLigament = null;
             }
@@ -254,11 +254,11 @@ namespace BelreVo {
         MonsterPartSoundController AddSoundPacktoPart() {
             MonsterPartSoundController soundController = gameObject.GetComponent<MonsterPartSoundController>();
             if(soundController == null){
-                GameObject part = Instantiate(Resources.Load("AudioAssets/Monster/MonsterPartSounds")) as GameObject;
+                GameObject soundPack = Instantiate(Resources.Load("AudioAssets/Monster/MonsterPartSounds")) as GameObject;
 
-                MonsterPartSoundController mPartSoundContoller = part.GetComponent<MonsterPartSoundController>();
-                part.transform.parent = this.transform;
-                return mPartSoundContoller;
+                MonsterPartSoundController partSoundController = soundPack.GetComponent<MonsterPartSoundController>();
+                soundPack.transform.parent = this.transform;
+                return partSoundController;
             }
             else {
                 return soundController;

@@ -152,7 +152,7 @@ namespace BelreVo
 			SagoTouch.Touch gestureTouch = touch as SagoTouch.Touch;
 			// While the face revealer is enabled, gesture touches are refused; other touch types
 			// still reach the hit test.
-			if(((MonoBehaviour)Monster.FaceRevealer).enabled && gestureTouch != null)
+			if(Monster.FaceRevealer.enabled && gestureTouch != null)
 			{
 				return false;
 			}

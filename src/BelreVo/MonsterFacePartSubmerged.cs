@@ -29,7 +29,7 @@ namespace BelreVo {
         }
 
         void UpdateMesh() {
-            Mesh newMesh = ((bool)FacePart) ? FacePart.SubmergedMesh : null;
+            Mesh newMesh = FacePart ? FacePart.SubmergedMesh : null;
             // Assigns only on change to avoid resetting the filter every frame.
             if (MeshFilter.sharedMesh != newMesh) {
                 MeshFilter.sharedMesh = newMesh;
