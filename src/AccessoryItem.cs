@@ -136,7 +136,7 @@ public class AccessoryItem : ActivityItem, IActivityItemSoundController
 
 		if(monsterPart)
 		{
-			Parent = part.GetComponent<MonsterPart>();
+			Parent = monsterPart;
 			Parent.AddAccessoryItem(this);
 
 			if(monsterPart.SubmergedPart != null)
@@ -215,13 +215,13 @@ public class AccessoryItem : ActivityItem, IActivityItemSoundController
         float cameraWidth =  Camera.main.aspect * Camera.main.orthographicSize;
         // This is true when the item is outside the camera's half-width, meaning off screen
         // horizontally.
-        bool cameraContainsPosition = Mathf.Abs(Transform.position.x) > cameraWidth;
+        bool isOffScreen = Mathf.Abs(Transform.position.x) > cameraWidth;
             
 
 		if(rollback && CurrentState != States.Stashed)
 		{
 			// When LimitSounds is set, the sink sound plays only for items that are on screen.
-			if (!LimitSounds || !cameraContainsPosition)
+			if (!LimitSounds || !isOffScreen)
             {
                 if(!MuteSounds)
                 {
@@ -229,7 +229,7 @@ public class AccessoryItem : ActivityItem, IActivityItemSoundController
                 }
             }
             // With no sink sound, no OnSoundComplete comes to destroy the item, so it goes now.
-            if ((LimitSounds && cameraContainsPosition) || MuteSounds)
+            if ((LimitSounds && isOffScreen) || MuteSounds)
             {
                 Destroy(gameObject);
             }
@@ -268,7 +268,7 @@ public class AccessoryItem : ActivityItem, IActivityItemSoundController
 		{
 			float volume = VelocityToVolume();
 
-	        if (!LimitSounds || !cameraContainsPosition) 
+	        if (!LimitSounds || !isOffScreen) 
             {
 		        SoundPack.Play(ActivityItemSoundController.States.Drop, volume);
             }

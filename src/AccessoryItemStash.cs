@@ -114,14 +114,14 @@ public class AccessoryItemStash : MonoBehaviour
 		// Wraps around. With 3 items the index order is 0,1,2,0,…. An empty list throws a
 		// divide-by-zero error.
 		AccessoryItem original = Items[mItemIndex++ % Items.Count];
-		Transform accesoryContainer = transform.parent.Find("ActiveAccessories");
+		Transform accessoryContainer = transform.parent.Find("ActiveAccessories");
 		// The templates stay in the stash, and each reveal spawns a new copy.
-		AccessoryItem item = (AccessoryItem)Instantiate(original);
+		AccessoryItem item = Instantiate(original);
 		item.transform.position = original.transform.position;
 		// Set after Awake has already recorded the clone's position, so the stash position
 		// explicitly follows the template.
 		item.StashedPosition = original.transform.position;
-		item.transform.parent = accesoryContainer;
+		item.transform.parent = accessoryContainer;
 		
 		return item;
 	}

@@ -366,7 +366,7 @@ public class AccessorySceneManager : SceneController,
 		if(animator.name == mOutroSlimeAnimator.name) {
 			// The scene changes only after the outro slime animation ends, so the effect is never
 			// cut short.
-			GameManager.Instance.GoToScene("DrawScene", 0);
+			GameManager.Instance.GoToScene(GameManager.GAME_START_SCENE, 0);
 		}
 	}
 		
@@ -656,13 +656,13 @@ public class AccessorySceneManager : SceneController,
 		if(numAccessoriesToShakeOff > MaxShookOffItems) {
 			numAccessoriesToShakeOff = MaxShookOffItems;
 		}		
-		float numAccessoriesShooken = 0;
+		float numAccessoriesShaken = 0;
 		// Walks from the newest accessory back, so the most recently stamped items are the ones
 		// knocked off first; the counter rises even for items that are not Stamped, so those still
 		// use up the quota.
 		for(int i = Accessories.Count - 1; i >= 0; i--) {		
-			numAccessoriesShooken++;
-			if(numAccessoriesShooken > numAccessoriesToShakeOff) {
+			numAccessoriesShaken++;
+			if(numAccessoriesShaken > numAccessoriesToShakeOff) {
 				return numAccessoriesToShakeOff;
 			}
 			AccessoryItem accessory = Accessories[i];				
@@ -812,7 +812,7 @@ public class AccessorySceneManager : SceneController,
 	}
 	
 	// Stuff relating to MonsterFacePartDragger
-	public bool FacePartDraggerCanAnimateMonster (MonsterFacePartDragger facepartDragger)
+	public bool FacePartDraggerCanAnimateMonster (MonsterFacePartDragger facePartDragger)
 	{
 		return true;
 	}

@@ -18,22 +18,22 @@ public class AccessorySceneRenderingCamera : MonoBehaviour
 		
 		// The captured area spans 75% of the main camera's full height; with orthographicSize 384
 		// that is 576 units, centred at 384, so the bottom is 96.
-		float horizon = 2.0f * Camera.main.orthographicSize * renderAreaFraction;
+		float captureHeight = 2.0f * Camera.main.orthographicSize * renderAreaFraction;
 		float center = Camera.main.orthographicSize;
 		// Dividing by this camera's aspect sets the captured width to 576 for a square image.
 		float size = Camera.main.orthographicSize * renderAreaFraction / this.GetComponent<Camera>().aspect;
 		
-		float imageBottom = center - 0.5f * horizon;
+		float imageBottom = center - 0.5f * captureHeight;
 		
 		Vector3 cameraPosition = transform.position;
 		this.GetComponent<Camera>().transform.position = new Vector3 (cameraPosition.x,
-		                                                              imageBottom + 0.5f * horizon,
+		                                                              imageBottom + 0.5f * captureHeight,
 		                                                              cameraPosition.z);
 		
 		this.GetComponent<Camera>().orthographicSize = size;
 
-		float x = horizon/2.0f * 0.65f;
-		float y = transform.position.y + horizon/2.0f * 0.9f;
+		float x = captureHeight/2.0f * 0.65f;
+		float y = transform.position.y + captureHeight/2.0f * 0.9f;
 		Watermark.transform.position = new Vector3 (x,
 		                                            y,
 		                                            -5.0f);

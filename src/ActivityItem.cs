@@ -315,7 +315,7 @@ public class ActivityItem : MonoBehaviour, ISplashSlime, IPullSlime
 		bool floatToRest = Transform.position.y > FloatPosition.y;
 		float cameraWidth = Camera.main.aspect * Camera.main.orthographicSize;
 		// This is true when the item is horizontally outside the camera's half-width.
-		bool cameraContainsPosition = Mathf.Abs(Transform.position.x) > cameraWidth;
+		bool isOffScreen = Mathf.Abs(Transform.position.x) > cameraWidth;
 
 		float frictionModifier = floatToRest ? 1f : SLIME_FRICTION;
 		Vector3 gravity = Vector3.down * (floatToRest ? GRAVITY : SLIME_GRAVITY);
@@ -342,7 +342,7 @@ public class ActivityItem : MonoBehaviour, ISplashSlime, IPullSlime
 			
 			// Off screen, the item just rests on the line. On screen, it goes straight back to
 			// Float at its current x.
-			if(cameraContainsPosition)
+			if(isOffScreen)
 			{
 				Transform.position += vectorFromFloat.y * Vector3.down;
 				Velocity = Velocity * 0f;
@@ -464,9 +464,9 @@ public class ActivityItem : MonoBehaviour, ISplashSlime, IPullSlime
 			}
 		}
 
-		var soundPackPrefab = Instantiate(Resources.Load("AudioAssets/Abstract/ActivityItemSounds")) as GameObject;
-		ActivityItemSoundController soundPack = soundPackPrefab.GetComponent<ActivityItemSoundController>();
-		soundPackPrefab.transform.parent = transform;
+		var soundPackObject = Instantiate(Resources.Load("AudioAssets/Abstract/ActivityItemSounds")) as GameObject;
+		ActivityItemSoundController soundPack = soundPackObject.GetComponent<ActivityItemSoundController>();
+		soundPackObject.transform.parent = transform;
 		return soundPack;
 	}
 
@@ -502,8 +502,8 @@ public class ActivityItem : MonoBehaviour, ISplashSlime, IPullSlime
 	{
 		float maxVelocity = 75f;
 		// This is not clamped. A speed of 75 gives 0.75, and faster impacts go higher.
-		float position = Velocity.magnitude / maxVelocity;
-		float value = position * .75f;
+		float speedFraction = Velocity.magnitude / maxVelocity;
+		float value = speedFraction * .75f;
 
 		return value;
 	}

@@ -44,7 +44,7 @@ public class ActivityItemSoundController : MonoBehaviour {
 		int i = (int)state;
 		// Out-of-range states are ignored, for example when fewer children than states exist.
 		if(i > -1 && i < Effects.Count) {
-			Effects[(int)state].PlayRandom(volume);
+			Effects[i].PlayRandom(volume);
 		}
 	}
 	

@@ -42,7 +42,7 @@ public class BrushSceneManager : SceneController,
 
     #endregion
 
-    #region Properities
+    #region Properties
     Monster Monster { get; set; }
     ToothBrush ToothBrush { get; set; }
     BrushItemStash BrushStash { get; set; }
@@ -129,8 +129,8 @@ public class BrushSceneManager : SceneController,
             return;
         }
 
-        var teethUpper = ((MonsterMouth)Monster.GetPart(Monster.Parts.Mouth)).TeethUpper;
-        var teethLower = ((MonsterMouth)Monster.GetPart(Monster.Parts.Mouth)).TeethLower;
+        var teethUpper = Monster.Mouth.TeethUpper;
+        var teethLower = Monster.Mouth.TeethLower;
 
         // Completion needs both rows brushed for at least SECONDS_UNTIL_CLEAN in total. Once it is
         // set, it is never cleared, and the next drop sinks the brush and plays the reveal.
@@ -308,7 +308,7 @@ public class BrushSceneManager : SceneController,
     #endregion
 
     #region IMonsterFacePartDragger
-    public bool FacePartDraggerCanAnimateMonster(MonsterFacePartDragger facepartDragger)
+    public bool FacePartDraggerCanAnimateMonster(MonsterFacePartDragger facePartDragger)
     {
         return true;
     }
@@ -398,8 +398,6 @@ public class BrushSceneManager : SceneController,
 
         var mouth = (MonsterMouth)Monster.GetPart(Monster.Parts.Mouth);
         var eye1 = Monster.GetPart(Monster.Parts.Eye1);
-        var eye2 = Monster.GetPart(Monster.Parts.Eye2);
-        var eye3 = Monster.GetPart(Monster.Parts.Eye3);
         mIsBrushingTeethUpper = BrushIntersectsTeeth(brushBounds, mouth.TeethUpper);
         mIsBrushingTeethLower = BrushIntersectsTeeth(brushBounds, mouth.TeethLower);
 

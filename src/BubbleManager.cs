@@ -50,9 +50,9 @@ public class BubbleManager : MonoBehaviour
 					float left = bounds.transform.position.x - bounds.transform.localScale.x/2;
 					float right = left + bounds.transform.localScale.x;
 					float xPos = UnityEngine.Random.Range(left, right);
-					float top = bounds.transform.position.y - bounds.transform.localScale.y/2;
-					float bottom = top + bounds.transform.localScale.y;
-					float yPos = UnityEngine.Random.Range(top, bottom);
+					float bottom = bounds.transform.position.y - bounds.transform.localScale.y/2;
+					float top = bottom + bounds.transform.localScale.y;
+					float yPos = UnityEngine.Random.Range(bottom, top);
 					
 					bubble.transform.position = new Vector3(xPos, yPos, bubble.transform.position.z);
 				}

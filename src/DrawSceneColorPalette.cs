@@ -52,7 +52,7 @@ public class DrawSceneColorPalette : MonoBehaviour
 			return mCamera;
 		}
 	}
-	int ColliderLayerMask { get { return LayerMask.NameToLayer("ColorUI"); } }
+	int ColliderLayer { get { return LayerMask.NameToLayer("ColorUI"); } }
 	States CurrentState { get; set; }
 	Vector3 HidePosition { get; set; }
 	Vector3 ShowPosition { get; set; }
@@ -127,7 +127,7 @@ public class DrawSceneColorPalette : MonoBehaviour
 		var ray = Camera.ScreenPointToRay(touch.Position);
 
 		RaycastHit hit;
-		var raycast = Physics.Raycast(ray, out hit, Camera.farClipPlane, 1 << ColliderLayerMask);
+		var raycast = Physics.Raycast(ray, out hit, Camera.farClipPlane, 1 << ColliderLayer);
 		if (raycast)
 		{
 			var colorIndex = Buttons.IndexOf(hit.collider);
@@ -175,8 +175,8 @@ public class DrawSceneColorPalette : MonoBehaviour
 			var cameraToUiDistance = Camera.transform.position.x - rightBound.x;
 			// Shrink factor; for example a camera-to-UI distance of 300 and a shortfall of 30
 			// gives a scale of 0.9.
-			var newDistance = (cameraToUiDistance - amountNeeded) / cameraToUiDistance;
-			Transform.localScale = newDistance * Vector3.one;
+			var scale = (cameraToUiDistance - amountNeeded) / cameraToUiDistance;
+			Transform.localScale = scale * Vector3.one;
 		}
 
 		// Measured after scaling, so the edge matches the shrunk palette.

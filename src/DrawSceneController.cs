@@ -123,7 +123,7 @@ public class DrawSceneController : SceneController, ISingleTouchObserver, IMonst
     void OnGUI()
     {
         GUIStyle style = new GUIStyle();
-        style.normal.textColor = new Color(0f, 0f, 0f, 0f);
+        style.normal.textColor = Color.clear;
         GUI.Label(new Rect(0, 0, 10, 10), "Calterel Calterel", style);
     }
 	
@@ -236,7 +236,7 @@ public class DrawSceneController : SceneController, ISingleTouchObserver, IMonst
         switch (part.CurrentState)
         {
             case Monster.States.Intro:
-                if ((int)part.Id == (int)Monster.Parts.Head)
+                if (part.Id == Monster.Parts.Head)
                 {
                     if (part.CurrentFrame >= m_IntroAudioTriggerFrame)
                     {
@@ -250,7 +250,7 @@ public class DrawSceneController : SceneController, ISingleTouchObserver, IMonst
                 }
                 break;
             case Monster.States.PaintReveal:
-                if ((int)part.Id == (int)Monster.Parts.Head)
+                if (part.Id == Monster.Parts.Head)
                 {
                     if (part.CurrentFrame == 11)
                     {

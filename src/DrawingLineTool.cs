@@ -398,13 +398,13 @@ public class DrawingLineTool : DrawingTool
     //new touch or a continueing touch, etc.
     public override void NotifyDrawSurfaceTouched(RaycastHit hit, DrawSurface drawSurface, SGTouchInfo touchInfo)
     {
-		Vector2 drawPossition = drawSurface.ConvertHitPositionToDrawingPosition (hit);
+		Vector2 drawPosition = drawSurface.ConvertHitPositionToDrawingPosition (hit);
 
 		switch (touchInfo.mTouchMode)
 		{
 			case SGTouchInfo.SGTouchMode.SGTouchBegin:
 			{
-				DrawTouchBegan (drawPossition, touchInfo.mTouchID );
+				DrawTouchBegan (drawPosition, touchInfo.mTouchID );
 			}
 			break;
 
@@ -420,13 +420,13 @@ public class DrawingLineTool : DrawingTool
 			
 			case SGTouchInfo.SGTouchMode.SGTouchMove:
 			{
-				DrawTouchMoved (drawPossition, touchInfo.mTouchID);	
+				DrawTouchMoved (drawPosition, touchInfo.mTouchID);	
 			}
 			break;
 
 			case SGTouchInfo.SGTouchMode.SGTouchEnd:
 			{
-				DrawTouchEnd (drawPossition, touchInfo.mTouchID);
+				DrawTouchEnd (drawPosition, touchInfo.mTouchID);
 			}
 			break;
 
@@ -933,23 +933,23 @@ public class DrawingLineTool : DrawingTool
 			int stepCount = (int)Mathf.Clamp ((start - end).magnitude / resolution, mSmoothingStepMin, mSmoothingStepMax);
 			float t = 0;
 			float step = 1.0f / stepCount;
-			DrawLineToolPoint ddd = null;
-			for (int countt = 0; countt < stepCount; countt ++)
+			DrawLineToolPoint smoothPoint = null;
+			for (int stepIndex = 0; stepIndex < stepCount; stepIndex ++)
 			{
-				ddd = drawLineInfo.mSmoothPoints.GetNextPoint();
-				ddd.mPosition = DrawingLineToolHelper.DrawingLineToolQuadraticPoint (start, control, end, t);
+				smoothPoint = drawLineInfo.mSmoothPoints.GetNextPoint();
+				smoothPoint.mPosition = DrawingLineToolHelper.DrawingLineToolQuadraticPoint (start, control, end, t);
 				// Only the curve's first sample carries the first point's cap, so a start cap is
 				// kept at the beginning.
-				ddd.mCap = countt == 0 ? one.mCap : DrawingLineToolCap.DrawingLineToolCapNone;
-				ddd.mWeight = DrawingLineToolHelper.DrawingLineToolQuadraticWeight (weightStart, weightControl, weightEnd, t);
+				smoothPoint.mCap = stepIndex == 0 ? one.mCap : DrawingLineToolCap.DrawingLineToolCapNone;
+				smoothPoint.mWeight = DrawingLineToolHelper.DrawingLineToolQuadraticWeight (weightStart, weightControl, weightEnd, t);
 				t += step;
 			}
 			
 			// The curve end is added exactly, so the next curve starts where this one stops.
-			ddd = drawLineInfo.mSmoothPoints.GetNextPoint();
-			ddd.mCap = three.mCap;
-			ddd.mPosition = end;
-			ddd.mWeight = weightEnd;
+			smoothPoint = drawLineInfo.mSmoothPoints.GetNextPoint();
+			smoothPoint.mCap = three.mCap;
+			smoothPoint.mPosition = end;
+			smoothPoint.mWeight = weightEnd;
 		}
 	}
 	

@@ -74,7 +74,7 @@ public static class DrawingLineToolHelper
 	{
 		public float average;
 		public Vector2 position;
-		public float vValue;
+		public float speed;
 	}
 	
 	//MARK: Function
@@ -168,17 +168,17 @@ public static class DrawingLineToolHelper
 	}
 
 	/// <summary>
-	/// The average uses the previous step's values, so it lags one sample behind vValue; e.g.
-	/// previous vValue 10 and average 0 gives 2.
+	/// The average uses the previous step's values, so it lags one sample behind speed; e.g.
+	/// previous speed 10 and average 0 gives 2.
 	/// </summary>
 	public static DrawingLineToolVelocity DrawingLineToolVelocityUpdate(
 		DrawingLineToolVelocity previous,
 		Vector2 position)
 	{
 		var velocity = new DrawingLineToolVelocity();
-		velocity.average = VelocitySmoothing * previous.vValue + VelocityInverseSmoothing * previous.average;
+		velocity.average = VelocitySmoothing * previous.speed + VelocityInverseSmoothing * previous.average;
 		velocity.position = position;
-		velocity.vValue = (position - previous.position).magnitude;
+		velocity.speed = (position - previous.position).magnitude;
 		
 		return velocity;
 	}

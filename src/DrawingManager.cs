@@ -108,7 +108,7 @@ public class DrawingManager : MonoBehaviour
 			}
 		}
 
-		mDrawingLayer = (1 << LayerMask.NameToLayer("DrawSurface"));
+		mDrawingLayerMask = (1 << LayerMask.NameToLayer("DrawSurface"));
 		// Between 1 and 5 touches are tracked whatever the Inspector value is, so index 0 always
 		// exists for the mouse fallback.
 		mMaxTouches = Mathf.Clamp(mMaxTouches, 1, 5);
@@ -211,7 +211,7 @@ public class DrawingManager : MonoBehaviour
 			{
 				if (mTouchInfos[iTouch].IsValid())
 				{
-					if (Physics.Raycast(Camera.main.ScreenPointToRay(mTouchInfos[iTouch].mPosition) , out raycastHit, Mathf.Infinity, mDrawingLayer) && raycastHit.collider != null && raycastHit.collider.gameObject != null)
+					if (Physics.Raycast(Camera.main.ScreenPointToRay(mTouchInfos[iTouch].mPosition) , out raycastHit, Mathf.Infinity, mDrawingLayerMask) && raycastHit.collider != null && raycastHit.collider.gameObject != null)
 					{
 						// We register a possible touch on a DrawSurface in the DrawingManager... 
 						var drawSurface = raycastHit.collider.gameObject.GetComponent<DrawSurface>();
@@ -235,7 +235,7 @@ public class DrawingManager : MonoBehaviour
 
 	private DrawingTool[] mDrawingTools;
 	private DrawingTool mActiveDrawingTool;
-	private int mDrawingLayer;
+	private int mDrawingLayerMask;
 	private SGTouchInfo[] mTouchInfos;
 	private bool mTouchAbsorbed;
 }

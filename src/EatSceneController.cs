@@ -508,7 +508,7 @@ public class EatSceneController : SceneController, ISingleTouchObserver, IMonste
 
     void StainMonsterTeeth()
     {
-        MonsterMouth mouth = (MonsterMouth)Monster.GetPart(Monster.Parts.Mouth);
+        MonsterMouth mouth = Monster.Mouth;
         // Each eaten item steps both rows of teeth one colour state further.
         mouth.TeethLower.StepTargetColorState(1);
         mouth.TeethUpper.StepTargetColorState(1);
@@ -516,7 +516,7 @@ public class EatSceneController : SceneController, ISingleTouchObserver, IMonste
 
     void AddFoodBits()
     {
-        MonsterMouth mouth = (MonsterMouth)Monster.GetPart(Monster.Parts.Mouth);
+        MonsterMouth mouth = Monster.Mouth;
 
         // food bits
 
@@ -548,7 +548,7 @@ public class EatSceneController : SceneController, ISingleTouchObserver, IMonste
         FoodBitOuter.gameObject.GetComponent<Renderer>().material.color = FoodItem.FoodColor;
     }
 
-    public bool FacePartDraggerCanAnimateMonster(MonsterFacePartDragger facepartDragger)
+    public bool FacePartDraggerCanAnimateMonster(MonsterFacePartDragger facePartDragger)
     {
         return true;
     }

@@ -97,9 +97,9 @@ public class MonsterItemAvoider : MonoBehaviour
 		// at most 7 degrees. sin(2a) peaks on the diagonals and is 0 on the axes.
 		Vector2 v = (Vector2)(Head.Transform.position - Head.MapPosition) / TRACKING;
 		var a = Mathf.Atan2( v.y, v.x );
-		var tilty = (v.magnitude - TILT_MIN_DIST) / TILT_MAX_DIST;
-		tilty = Mathf.Clamp( tilty, 0, 1);
-		RotationOffsetTarget = TILT * tilty * Mathf.Sin( 2*a ) * Vector3.forward;
+		var tiltAmount = (v.magnitude - TILT_MIN_DIST) / TILT_MAX_DIST;
+		tiltAmount = Mathf.Clamp( tiltAmount, 0, 1);
+		RotationOffsetTarget = TILT * tiltAmount * Mathf.Sin( 2*a ) * Vector3.forward;
 		RotationOffset += EASING * (RotationOffsetTarget - RotationOffset);
 		return AnchorEuler + RotationOffset;
 	}
@@ -114,11 +114,11 @@ public class MonsterItemAvoider : MonoBehaviour
 	{
 		float xbound = Camera.orthographicSize * Camera.aspect;
 		float ybound = Camera.orthographicSize;
-		float xsign = Mathf.Abs(point.x);
-		float ysign = Mathf.Abs(point.y);
+		float absX = Mathf.Abs(point.x);
+		float absY = Mathf.Abs(point.y);
 		// Each axis is scaled back separately to the view's half-extent.
-		point.x *= xsign > xbound ? xbound/xsign : 1.0f;
-		point.y *= ysign > ybound ? ybound/ysign : 1.0f;
+		point.x *= absX > xbound ? xbound/absX : 1.0f;
+		point.y *= absY > ybound ? ybound/absY : 1.0f;
 		return point;
 	}
 }

@@ -4,7 +4,7 @@ using System;
 
 public class Screenshot : MonoBehaviour
 {
-    private static AndroidJavaObject i;
+    private static AndroidJavaObject screenshotPlugin;
     private static AndroidJavaObject currentActivity;
 
 	public static void LoadImageFromPhotoRoll(string gameObjectName)
@@ -26,7 +26,7 @@ public class Screenshot : MonoBehaviour
         // This was likely for native memory
         using (AndroidJavaClass javaClass = new AndroidJavaClass("android.unity.plugin.SaveScreenshot"))
         {
-           i = javaClass.CallStatic<AndroidJavaObject>("instance");
+           screenshotPlugin = javaClass.CallStatic<AndroidJavaObject>("instance");
         }
 
         // ReadPixels copies from the active render texture, so it must be set first.
@@ -51,7 +51,7 @@ public class Screenshot : MonoBehaviour
 		parameters[1] = currentActivity;
 
 		// The Java side receives the file path and the current activity, in that order.
-		i.Call("SaveImage", parameters);
+		screenshotPlugin.Call("SaveImage", parameters);
     }
 
     public static void SaveScreenshot(Texture2D texture)
@@ -67,7 +67,7 @@ public class Screenshot : MonoBehaviour
         // This was likely for native memory
         using (AndroidJavaClass javaClass = new AndroidJavaClass("android.unity.plugin.SaveScreenshot"))
         {
-           i = javaClass.CallStatic<AndroidJavaObject>("instance");
+           screenshotPlugin = javaClass.CallStatic<AndroidJavaObject>("instance");
         }
 
         // The texture is encoded as it is, with no read from a render target.
@@ -83,6 +83,6 @@ public class Screenshot : MonoBehaviour
 		parameters[0] = photo;
 		parameters[1] = currentActivity;
 
-		i.Call("SaveImage", parameters);
+		screenshotPlugin.Call("SaveImage", parameters);
     }
 }

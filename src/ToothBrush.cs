@@ -64,8 +64,7 @@ public class ToothBrush : ActivityItem
 	{
 		// Relies on Start having set an orientation, since it reads mActiveBrush without a null
 		// check.
-		bool bool_result = mActiveBrush.Renderer.bounds.Contains(TouchToWorldPosition(touch));
-		return bool_result;
+		return mActiveBrush.Renderer.bounds.Contains(TouchToWorldPosition(touch));
 	}
 	
 	public override void Grab(SagoTouch.Touch touch)

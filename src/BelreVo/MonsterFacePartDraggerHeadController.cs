@@ -149,9 +149,9 @@ namespace BelreVo
 			Vector2 tangentForce = (1f - partAmplitude) * rotationStrength * partNormal;
 			Vector2 normalForce = scale * 0.05f * Vector2.Dot(partVelocity, partTangent) * partTangent;
 			
-			// 57.29578 turns radians into degrees for Euler angles. A part exactly at the anchor
+			// Rad2Deg turns radians into degrees for Euler angles. A part exactly at the anchor
 			// gives a zero magnitude and NaN.
-			Vector3 twistForce = partAmplitude * (rotationStrength / partVector.magnitude) * 57.29578f * Vector3.forward;
+			Vector3 twistForce = partAmplitude * (rotationStrength / partVector.magnitude) * Mathf.Rad2Deg * Vector3.forward;
 			
 			TotalForce += normalForce + tangentForce;
 			TotalAngularForce += twistForce;
@@ -172,7 +172,7 @@ namespace BelreVo
 			Vector2 tangentForce = (1f - partAmplitude) * forceOrthogonality * partNormal;
 			Vector2 normalForce = Vector2.Dot(partForce, partTangent) * partTangent;
 			
-			Vector3 twistForce = partAmplitude * (forceOrthogonality / partVector.magnitude) * 57.29578f * Vector3.forward;
+			Vector3 twistForce = partAmplitude * (forceOrthogonality / partVector.magnitude) * Mathf.Rad2Deg * Vector3.forward;
 			
 			TotalForce += normalForce + tangentForce;
 			TotalAngularForce += twistForce;

@@ -97,7 +97,7 @@ namespace BelreVo {
 		// IMonsterFacePartDraggerDelegate
 		// -------------------------------------------------------
 
-		public bool FacePartDraggerCanAnimateMonster(MonsterFacePartDragger facepartDragger) {
+		public bool FacePartDraggerCanAnimateMonster(MonsterFacePartDragger facePartDragger) {
 			// Returning false keeps the dragger from animating the monster while this class drives
 			// the reveal.
 			return false;

@@ -16,7 +16,7 @@ namespace BelreVo {
 			BoxCollidersEnableAll(true);
 			// A part whose box is hit but whose mesh is missed has its box turned off, so the next
 			// pass reaches the part behind it.
-			foreach (MonsterPart from in Monster.GetAllParts()) {
+			foreach (MonsterPart part in Monster.GetAllParts()) {
 				MonsterPart detected = PerformRaycast(ray);
 				bool valid = (detected && useMeshColliders) ? DetectMeshCollider(detected, ray) : true;
 				// A null hit ends the search too, giving null.
@@ -58,7 +58,7 @@ namespace BelreVo {
 			get { mCamera = (mCamera) ? mCamera : Camera.main; return mCamera; }
 		}
 
-		int ColliderLayerMask {
+		int ColliderLayer {
 			// NameToLayer gives a layer index; the raycast shifts it into a bit mask.
 			get { return LayerMask.NameToLayer("MonsterHitDetector"); }
 		}
@@ -75,7 +75,7 @@ namespace BelreVo {
 			MonsterPart[] parts = Monster.GetAllParts();
 			foreach (MonsterPart p in parts) {
 				p.BoxColliderEnable(value);
-				p.BoxCollider.gameObject.layer = ColliderLayerMask;
+				p.BoxCollider.gameObject.layer = ColliderLayer;
 			}
 		}
 
@@ -97,7 +97,7 @@ namespace BelreVo {
 		MonsterPart PerformRaycast(Ray ray) {
 			MonsterPart part = null;
 			RaycastHit hit;
-			bool hitTest = Physics.Raycast(ray, out hit, Camera.farClipPlane, 1 << ColliderLayerMask);
+			bool hitTest = Physics.Raycast(ray, out hit, Camera.farClipPlane, 1 << ColliderLayer);
 			if (hitTest) {
 				part = MonsterPart.PartFromCollider(hit.collider);
 			}

@@ -126,7 +126,7 @@ namespace BelreVo {
             }
         }
 
-        override public Mesh SubmergedMesh { get { return ((bool)Horn.MeshFilter) ? Horn.MeshFilter.sharedMesh : null; } }
+        override public Mesh SubmergedMesh { get { return Horn.MeshFilter ? Horn.MeshFilter.sharedMesh : null; } }
         override public int TotalFrames { get { return Horn.TotalFrames; } }
 
         protected override void Init() {

@@ -142,10 +142,9 @@ namespace BelreVo
 
 		float GetMaxScaleFactor() {
 			var width = Monster.Head.LocalMeshBounds.size.x;
-			var min = width;
 			// This limit is the head width divided by the neck's unscaled width, so squashing
 			// can't make the neck wider than the head.
-			var factor = min / LocalMeshBounds.size.x;
+			var factor = width / LocalMeshBounds.size.x;
 			var max = factor / Transform.localScale.x;
 			return 1 / max;
 		}

@@ -21,9 +21,9 @@ namespace BelreVo
 		public static MonsterPart PartFromCollider(Collider collider) {
 			// This assumes the collider sits two levels below the part (part, "Colliders", then
 			// "Box" or "Mesh"), so the lookup climbs two parents.
-			var facePartTransform = collider.transform.parent;
-			var monsterTransform = facePartTransform.parent;
-			return monsterTransform.GetComponent<MonsterPart>();
+			var colliderContainer = collider.transform.parent;
+			var partTransform = colliderContainer.parent;
+			return partTransform.GetComponent<MonsterPart>();
 		}
 
 		public void AddAccessoryItem(AccessoryItem item) {

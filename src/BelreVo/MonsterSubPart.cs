@@ -142,7 +142,7 @@ namespace BelreVo {
 			// The block setting up the element (show it, reset position, pick up its mesh, then
 			// play or jump) is passed to MeshSet.Activate first. The block that only hides an
 			// element is passed second.
-			MeshSet.Block block1 = new MeshSet.Block(element => {
+			MeshSet.Block setUpElement = new MeshSet.Block(element => {
 				element.Animator.Delegate = Delegate;
 				element.Renderer.gameObject.SetActive(true);
 				element.Renderer.transform.localPosition = Vector3.zero;
@@ -155,11 +155,11 @@ namespace BelreVo {
 				}
 			});
 
-			MeshSet.Block block2 = new MeshSet.Block(element => {
+			MeshSet.Block hideElement = new MeshSet.Block(element => {
 				element.Renderer.gameObject.SetActive(false);
 			});
 
-			MeshSet.Activate(Monster.StateStringForPart(state, FacePart), block1, block2);
+			MeshSet.Activate(Monster.StateStringForPart(state, FacePart), setUpElement, hideElement);
 
 			// CurrentState is set even when no element matches the state name.
 			CurrentState = state;
