@@ -43,7 +43,7 @@ public class GameManager : MonoBehaviour
 	
 	Monster m_Monster;
 	MonsterAssetLibrary m_MonsterAssetLibrary;
-	List<int> m_MonsterIndeces;
+	List<int> m_MonsterIndices;
 	int m_MonsterIndex;
 	HomeButton m_HomeButton;
 	Transform m_Transform;
@@ -125,8 +125,8 @@ public class GameManager : MonoBehaviour
 	{
 		get 
 		{
-			m_MonsterIndeces = m_MonsterIndeces ?? new List<int>();
-			return m_MonsterIndeces;
+			m_MonsterIndices = m_MonsterIndices ?? new List<int>();
+			return m_MonsterIndices;
 		}
 	}
 	
@@ -194,12 +194,12 @@ public class GameManager : MonoBehaviour
 
 			// Only works on Android; on other platforms creating AndroidJavaClass throws.
 			var glClass = new AndroidJavaClass("android.opengl.GLES10");
-			var THE_VALUE = 7937; // GL_RENDERER
-			var glDevice = glClass.CallStatic<string>("glGetString", THE_VALUE);
+			const int GL_RENDERER = 7937;
+			var glRenderer = glClass.CallStatic<string>("glGetString", GL_RENDERER);
 			
 			foreach (var model in gcPlatformModels)
 			{
-				if (model == glDevice)
+				if (model == glRenderer)
 					return true;
 			}
 			
@@ -283,7 +283,7 @@ public class GameManager : MonoBehaviour
 	{
 		var slimeObj = Resources.Load("PersistentAssets/Slime", typeof(GameObject)) as GameObject;
 		
-		Slime = (Instantiate(slimeObj) as GameObject).AddComponent<Slime>();
+		Slime = Instantiate(slimeObj).AddComponent<Slime>();
 		
 		Slime.gameObject.name = slimeObj.name;
 		Slime.Transform.parent = Transform;

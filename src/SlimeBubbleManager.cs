@@ -49,8 +49,8 @@ public class SlimeBubbleManager : MonoBehaviour
 	
 	public void PlayIdle()
 	{
-		var frontSurface = GameManager.Instance.Slime.Middle.Surface;
-		var spawnNode = new Vector3(0.0f, frontSurface.y, frontSurface.z);
+		var middleSurface = GameManager.Instance.Slime.Middle.Surface;
+		var spawnNode = new Vector3(0.0f, middleSurface.y, middleSurface.z);
 		SpawnIdleBubbles(spawnNode, 3, 1.05f);
 	}
 	
@@ -191,9 +191,9 @@ public class SlimeBubbleManager : MonoBehaviour
 		var parent = GameManager.Instance.Slime.Transform;
 		// An existing container is reused, so a restarted manager takes over the bubbles already
 		// made rather than making more.
-		var pool = parent.Find("SlimeBubbleContainer");
+		var existingContainer = parent.Find("SlimeBubbleContainer");
 		
-		if (pool == null)
+		if (existingContainer == null)
 		{
 			SlimeBubbleContainer = new GameObject();
 			SlimeBubbleContainer.name = "SlimeBubbleContainer";
@@ -211,7 +211,7 @@ public class SlimeBubbleManager : MonoBehaviour
 		}
 		else 
 		{
-			SlimeBubbleContainer = pool.gameObject;
+			SlimeBubbleContainer = existingContainer.gameObject;
 			foreach (Transform child in SlimeBubbleContainer.transform) 
 			{
 				BubblePool.Add(child.gameObject);

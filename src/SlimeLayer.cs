@@ -206,7 +206,7 @@ public class SlimeLayer : MonoBehaviour
 				var bounds = anchor.GetComponent<Renderer>().bounds;
 				// The line may stretch to six times the anchor's width before it snaps, so an
 				// anchor 40 wide snaps past 240.
-				var _FB_ = 6;
+				var fullLengthInWidths = 6;
 				var line = go.AddComponent<SlimeLine>();
 				line.Active = true;
 				// Point A starts half a width below the surface at the anchor's x, so the strand
@@ -215,7 +215,7 @@ public class SlimeLayer : MonoBehaviour
 				line.PointB = bounds.center;
 				line.WidthA = bounds.size.x;
 				line.WidthB = bounds.size.x;
-				line.FullLength = bounds.size.x * _FB_;
+				line.FullLength = bounds.size.x * fullLengthInWidths;
 				line.Pool = Parts;
 				line.Update();
 				SlimeLinesByAnchor.Add(anchor, line);

@@ -120,8 +120,8 @@ public class SlimeLine : MonoBehaviour
 			
 	float CalculateSegmentAngle() 
 	{
-		var normal = (Vector2)(PointB - PointA);
-		var angle = Mathf.Atan2(normal.y, normal.x) * Mathf.Rad2Deg;
+		var direction = (Vector2)(PointB - PointA);
+		var angle = Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg;
 		return angle;
 	}
 
@@ -140,7 +140,7 @@ public class SlimeLine : MonoBehaviour
 	float CalculateSegmentLengthSnap() 
 	{
 		var length = SegmentA.Length;
-		DeltaLength -= length * 0.5f;
+		DeltaLength -= length * SPRING_STRENGTH;
 		DeltaLength *= SPRING_DAMPING;
 		return length + DeltaLength;
 	}
@@ -160,6 +160,6 @@ public class SlimeLine : MonoBehaviour
 	{
 		// The snap ends once this combined length and velocity energy drops below
 		// SPRING_MIN_ENERGY.
-		return 0.5f * (0.5f * length * length + DeltaLength * DeltaLength);
+		return 0.5f * (SPRING_STRENGTH * length * length + DeltaLength * DeltaLength);
 	}
 }

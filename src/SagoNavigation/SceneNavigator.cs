@@ -93,7 +93,7 @@ namespace SagoNavigation
 		{
 			var prefab = Resources.Load(DEFAULT_TRANSITION_PATH, typeof(GameObject)) as GameObject;
 			if (prefab)
-				return (Instantiate(prefab) as GameObject).GetComponent<FadeTransition>();
+				return Instantiate(prefab).GetComponent<FadeTransition>();
 			return new GameObject("FadeTransition").AddComponent<FadeTransition>();
 		}
 	}

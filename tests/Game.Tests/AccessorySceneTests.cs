@@ -104,7 +104,7 @@ namespace Game.Tests
 		{
 			World.Start("AccessoryScene");
 			var first = Monster;
-			var order = World.Private<System.Collections.Generic.List<int>>(GameManager.Instance, "m_MonsterIndeces");
+			var order = World.Private<System.Collections.Generic.List<int>>(GameManager.Instance, "m_MonsterIndices");
 			Stamp("Prop", Monster.Head);
 			TapButton("DoneButton");
 			Assert.True(World.Until(() => first.Animator.CurrentState == Monster.States.Scared, 600));
@@ -199,7 +199,7 @@ namespace Game.Tests
 		public void RoundsWalkTheShuffledSevenAndCount()
 		{
 			World.Start("AccessoryScene");
-			var order = World.Private<System.Collections.Generic.List<int>>(GameManager.Instance, "m_MonsterIndeces");
+			var order = World.Private<System.Collections.Generic.List<int>>(GameManager.Instance, "m_MonsterIndices");
 			Assert.Equal(Enumerable.Range(1, 7), order.OrderBy(i => i));
 			for (int round = 1; round <= 8; round++)
 			{
