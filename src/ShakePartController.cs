@@ -36,9 +36,9 @@ public class ShakePartController : MonoBehaviour
 			Vector2 dxy = currentPos - previousPos;
 			// True when the move is within EaseAmount, in which case the full delta is used.
 			// Larger moves are scaled: EaseAmount 0.5 with a move of 2 gives 1.
-			bool exceeded = Mathf.Abs(dxy.magnitude) <= EaseAmount;
+			bool isWithinEaseAmount = Mathf.Abs(dxy.magnitude) <= EaseAmount;
 			
-			Vector3 calcPos = exceeded ? dxy : (EaseAmount * dxy);
+			Vector3 calcPos = isWithinEaseAmount ? dxy : (EaseAmount * dxy);
 			Vector3 translate = BasePosition + calcPos;
 			
 			MonsterPart.transform.position = translate;
