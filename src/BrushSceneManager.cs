@@ -106,7 +106,7 @@ public class BrushSceneManager : SceneController,
         mTeethUpperState = MonsterTeeth.ColorState.DarkBeige;
         mTeethLowerState = MonsterTeeth.ColorState.DarkBeige;
 
-        var mouth = (MonsterMouth)Monster.GetPart(Monster.Parts.Mouth);
+        var mouth = Monster.Mouth;
 
         var teethUpper = mouth.TeethUpper;
         teethUpper.ActiveColor = teethUpper.GetColorFromState(mTeethUpperState);
@@ -396,7 +396,7 @@ public class BrushSceneManager : SceneController,
             return;
         }
 
-        var mouth = (MonsterMouth)Monster.GetPart(Monster.Parts.Mouth);
+        var mouth = Monster.Mouth;
         var eye1 = Monster.GetPart(Monster.Parts.Eye1);
         mIsBrushingTeethUpper = BrushIntersectsTeeth(brushBounds, mouth.TeethUpper);
         mIsBrushingTeethLower = BrushIntersectsTeeth(brushBounds, mouth.TeethLower);
@@ -547,7 +547,7 @@ public class BrushSceneManager : SceneController,
         Monster.Animator.Play(Monster.States.BrushingReveal);
         MonsterAvoider.Item = null;
 
-        var mouth = (MonsterMouth)Monster.GetPart(Monster.Parts.Mouth);
+        var mouth = Monster.Mouth;
         // The sparkles are kept in a field so Cleanup can destroy them. The position is set in
         // world space after parenting, at z -1.
         Sparkles = Instantiate(Resources.Load("PersistentAssets/Sparkle")) as GameObject;

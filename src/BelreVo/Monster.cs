@@ -463,7 +463,7 @@ namespace BelreVo {
     /// dereferenced; callers building eat animation names need a mouth attached.
     /// </summary>
     public int CurrentMouthType() {
-        MonsterMouth mouth = (MonsterMouth) GetPart(Parts.Mouth);
+        MonsterMouth mouth = Mouth;
         return mouth.TypeIndex;
     }
 
